@@ -1,6 +1,7 @@
 using UnityEngine;
 
 
+using Soomla;
 using Soomla.Store;
 using UnityEngine.UI;
 
@@ -35,6 +36,7 @@ public class ASFTFInGameStore : MonoBehaviour {
 	{
 		StoreEvents.OnSoomlaStoreInitialized += onSoomlaStoreInitialized;
         StoreEvents.OnUnexpectedStoreError += onUnexpectedStoreError;
+        SoomlaStore.Initialize(new ASFTFAssets());
 	}
 
 	public static void ShowStore() 

@@ -32,8 +32,8 @@ public class Catapult : Soldier
     {
         // Each catapult gets its own throwing power in [35, 38]. This sets both its range and the
         // maximum launch speed.
-        this.NetworkthrowingPower = Random.Range (35f, 38f);
-        this.NetworkwalkForce = 0.75f;
+        this.throwingPower = Random.Range (35f, 38f);
+        this.walkForce = 0.75f;
         
         // In single player, network animation syncing is switched off.
         if(GameObject.Find("SinglePlayerGame") != null)
@@ -91,7 +91,7 @@ public class Catapult : Soldier
 
         // The held snowball takes this catapult's faction, size 2 and damage 2. Damage is set
         // again on each throw.
-        this.ammunition.Networkfaction = this.faction;
+        this.ammunition.faction = this.faction;
         this.ammunition.size = 2;
         this.ammunition.damage = 2;
 
@@ -138,7 +138,7 @@ public class Catapult : Soldier
         if (isServer)
         {
             // Experience is zeroed on every server update, so it never builds up for catapults.
-            this.Networkexperience = 0;
+            this.experience = 0;
             string barriersTag = "Faction0Barriers";
 
             if ( faction == 1 )
@@ -147,18 +147,18 @@ public class Catapult : Soldier
             }
 
             // Status is reset to 0 at the start of every server update.
-            NetworkcurrentStatus = 0;
+            currentStatus = 0;
 
             // The state logic runs only on even frames, halving its cost. The animator flags at
             // the end are still pushed every frame from the synced state.
             if ( ( Time.frameCount % 2 ) == 0 )
             {
-                Networkfalling = false;
+                falling = false;
 
                 if (dieing)
                 {
-                    Networkfalling = false;
-                    Networkblocked = false;
+                    falling = false;
+                    blocked = false;
                 }
              
                 bool anyEnemyClose = checkForEnemyInRange();
@@ -182,34 +182,34 @@ public class Catapult : Soldier
                     /* FALLING BEHAVIORS */
                     if (falling)
                     {
-                        Networkwalking = false;
+                        walking = false;
 
-                        Networkloading = false;
+                        loading = false;
 
-                        Networkattacking = false;
+                        attacking = false;
 
-                        NetworkinSlot = false;
+                        inSlot = false;
 
-                        NetworkloadingStarted = false;
+                        loadingStarted = false;
                     }
 
                     // A catapult never occupies a fort slot. This is cleared on every evaluated
                     // frame.
-                    NetworkinSlot = false;
+                    inSlot = false;
 
                     if (blocked)
                     {
-                        Networkwalking = false;
-                        NetworkloadingStarted = false;
+                        walking = false;
+                        loadingStarted = false;
                     }
 
                     if (anyEnemyClose)
                     {
-                        Networkattacking = true;
+                        attacking = true;
                     }
                     else
                     {
-                        Networkattacking = false;
+                        attacking = false;
                     }
 
                     // Attacking overrides movement, so a firing catapult stops and drops falling
@@ -217,29 +217,29 @@ public class Catapult : Soldier
                     if (attacking)
                     {
 
-                        Networkwalking = false;
-                        Networkfalling = false;
-                        Networkblocked = false;
-                        Networkloading = false;
+                        walking = false;
+                        falling = false;
+                        blocked = false;
+                        loading = false;
                     }
 
                     // Walking needs all four conditions clear. Holding position alone keeps the
                     // catapult still even with no enemy near.
                     if (!blocked && !falling && !attacking && !holdingPosition)
                     {
-                        Networkwalking = true;
+                        walking = true;
                     }
                     else
                     {
-                        Networkwalking = false;
+                        walking = false;
                     }
 
-                    Networkidling = !(attacking || walking || falling);                    
+                    idling = !(attacking || walking || falling);                    
                 }
 
                 if (walking)
                 {
-                    Networkfalling = false;
+                    falling = false;
                 }
                 else if (!falling || dieing)
                 {
@@ -425,7 +425,7 @@ public class Catapult : Soldier
             // flash freeze. This keeps the two in step before the throw.
             if ( flashFreeze && this.ammunition != null && !this.ammunition.flashFreeze )
             {
-				NetworkflashFreeze = false;     		
+				flashFreeze = false;     		
     		}
 
             GameObject target = getNearestEnemyOrStructure();
@@ -460,8 +460,8 @@ public class Catapult : Soldier
                         targetLocation = new Vector3(target.transform.position.x + Random.Range(-2.5f, 2.5f), target.transform.position.y, target.transform.position.z);
                     }
 
-                    this.ammunition.Networklane = this.currentLane;
-                    this.ammunition.NetworkstartPosition = ( getDescendant( this.transform, "Ammo" ) ).transform.position;
+                    this.ammunition.lane = this.currentLane;
+                    this.ammunition.startPosition = ( getDescendant( this.transform, "Ammo" ) ).transform.position;
 
                     // The power cap mirrors the range rule used in target detection: 1.1 ×
                     // throwingPower, halved when walking.
@@ -513,8 +513,8 @@ public class Catapult : Soldier
                     // Turn the launch direction towards the target and scale it by the throwing power
                     Vector3 inTheRightAngle = Quaternion.AngleAxis(anticlockwiseThrowBaseRotation, this.transform.up) * launchAngle * ( currentPowerPercentage * snowBallPowerPercentage );
 
-                    this.ammunition.Networklane = this.currentLane;
-                    this.ammunition.CallRpc_PrecisionLaunch(inTheRightAngle, this.ammunition.startPosition );
+                    this.ammunition.lane = this.currentLane;
+                    this.ammunition.Rpc_PrecisionLaunch(inTheRightAngle, this.ammunition.startPosition );
                 }
             }
         }
@@ -647,12 +647,12 @@ public class Catapult : Soldier
     {
         // Copies the launch values onto the held snowball, then has it start its own launch on
         // clients.
-        this.ammunition.NetworkstartPosition = startPosition;
-        this.ammunition.Networkangle = angle;
-		this.ammunition.Networkpower = power;
-        this.ammunition.Networkfaction = this.faction;
+        this.ammunition.startPosition = startPosition;
+        this.ammunition.angle = angle;
+		this.ammunition.power = power;
+        this.ammunition.faction = this.faction;
 
-        this.ammunition.CallRpc_SetInitialLaunch ();
+        this.ammunition.Rpc_SetInitialLaunch ();
     }
 
 
@@ -697,14 +697,14 @@ public class Catapult : Soldier
             anim.SetBool("Dieing", true);
         }
 
-        Networkdieing = true;
+        dieing = true;
 
-        Networkwalking = false;
-        Networkfalling = false;
-        Networkblocked = false;
-        Networkloading = false;
-        Networkattacking = false;
-        Networkidling = false;
+        walking = false;
+        falling = false;
+        blocked = false;
+        loading = false;
+        attacking = false;
+        idling = false;
 
         // The body is stopped and made kinematic, and every collider, including those on children,
         // is turned off. Physics and hits then no longer affect the dying catapult.
@@ -802,12 +802,12 @@ public class Catapult : Soldier
         {
             if (upgradeIndex == 0)
 			{
-                this.NetworkmaxHealth = ( this.maxHealth + 1 );
+                this.maxHealth = ( this.maxHealth + 1 );
             }
             else if (upgradeIndex == 1)
 			{
                 // Power upgrades compound. Example: 36 becomes 41.4 after one 1.15 upgrade.
-                this.NetworkthrowingPower = ( this.throwingPower * 1.15f );
+                this.throwingPower = ( this.throwingPower * 1.15f );
             }
             else if (upgradeIndex == 2)
 			{
@@ -815,7 +815,7 @@ public class Catapult : Soldier
             }
             else if (upgradeIndex == 3)
 			{
-                this.NetworkwalkForce = ( this.walkForce * 1.25f );
+                this.walkForce = ( this.walkForce * 1.25f );
             }
             else if ( upgradeIndex == 4 )
 			{
@@ -824,16 +824,16 @@ public class Catapult : Soldier
             }
 			else if ( upgradeIndex == 5 )
             {
-                this.NetworkthrowingPower = this.throwingPower * 1.25f;
+                this.throwingPower = this.throwingPower * 1.25f;
             }
 
             // Every upgrade raises the level by one, clears experience and heals fully to the
             // possibly new maximum, then closes the interface.
-            this.Networklevel = this.level + 1;
-            this.Networkexperience = 0;
-            this.Networkhealth = maxHealth;
+            this.level = this.level + 1;
+            this.experience = 0;
+            this.health = maxHealth;
 
-          	CallRpc_HideInterface();
+          	Rpc_HideInterface();
         }
     }
 

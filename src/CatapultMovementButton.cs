@@ -80,7 +80,7 @@ public class CatapultMovementButton : MonoBehaviour {
 				if(selectedCatapult != null){
 					// The toggle goes to the server as a command keyed by the catapult's network
 					// id, not applied locally.
-					currentSpawner.CallCmd_ToggleCatapultMovement(selectedCatapult.netId);
+					currentSpawner.Cmd_ToggleCatapultMovement(selectedCatapult.netId);
 				}
 			}
 		}

@@ -112,7 +112,7 @@ public class Defender : Soldier {
 
 					if(health <= 0){	
 						// paractice caution all you want but you still gotta die
-						CallRpc_StartDeath();
+						Rpc_StartDeath();
 					}else{
 						
 						if(falling){
@@ -125,7 +125,7 @@ public class Defender : Soldier {
 							if(availableSlot.occupant == this){
 								inSlot = true;
 							}else{
-								availableSlot.CallRpc_SetOccupant(netId);
+								availableSlot.Rpc_SetOccupant(netId);
 							}
 						}
 						else{
@@ -303,7 +303,7 @@ public class Defender : Soldier {
 					ammunition.power = pow;
 								
 					ammunition.faction = faction;
-					ammunition.CallRpc_SetInitialLaunch();
+					ammunition.Rpc_SetInitialLaunch();
 					ammunition.lane = currentLane;
 
 					// Ammo goes down only when an enemy was found, while experience is given for
@@ -362,7 +362,7 @@ public class Defender : Soldier {
 				experience = experience + 5;
 			}
 			// The impact effect plays on every call, even when nothing was hit.
-			CallRpc_DamageBarrierSnowImpact();
+			Rpc_DamageBarrierSnowImpact();
 		}
 
 	}
@@ -455,7 +455,7 @@ public class Defender : Soldier {
 			level = level + 1;
 			experience = 0;
 			health = maxHealth;
-			CallRpc_HideInterface();
+			Rpc_HideInterface();
 		}
 	}
 

@@ -46,7 +46,7 @@ public class DetonateButton : MonoBehaviour {
 			if(s.isLocalPlayer){
 				// Only the local player's spawner sends the command, so a detonation is requested
 				// once.
-				s.CallCmd_DetonateStructure(currentNetID);
+				s.Cmd_DetonateStructure(currentNetID);
 			}
 		}
 	}

@@ -142,7 +142,7 @@ public class InGameMenu : MonoBehaviour {
 			// spawner is skipped.
 			if(s.isLocalPlayer)
 			{
-				s.CallCmd_Surrender();
+				s.Cmd_Surrender();
 			}
 		}
 	}

@@ -86,7 +86,7 @@ public class Medic : NetworkBehaviour {
 			{
 				healTimer = Time.time;
 
-				mySpawner.CallCmd_HealSoldiersInRange(transform.position, 10, currentLane);
+				mySpawner.Cmd_HealSoldiersInRange(transform.position, 10, currentLane);
 			}
 			// Passing the enemy spawner's x position ends the unit; the test runs the opposite way
 			// for each faction.

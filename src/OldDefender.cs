@@ -55,7 +55,7 @@ public class OldDefender : Soldier {
 		
 		SnowFortSlot inRangeSlot = checkForSlotWithinRange();
 		if(this.health <= 0) {
-			CallRpc_StartDeath();
+			Rpc_StartDeath();
 		}
 		else {
 			if(falling) {
@@ -66,7 +66,7 @@ public class OldDefender : Soldier {
 			}
 			else if(inRangeSlot != null) {
 				inSlot = true; 
-				inRangeSlot.CallRpc_SetOccupant(this.netId);
+				inRangeSlot.Rpc_SetOccupant(this.netId);
 			}
 			else {
 				inSlot = false;

@@ -43,7 +43,7 @@ public class PathControlBoundaryMarker : MonoBehaviour {
 						
 						foreach(Spawner currentPlayerSpawner in spawnerArray) {
 							if(currentPlayerSpawner.isLocalPlayer) {
-								currentPlayerSpawner.CallCmd_ChangeSoldierLane(currentSoldier.netId, tempLane);
+								currentPlayerSpawner.Cmd_ChangeSoldierLane(currentSoldier.netId, tempLane);
 							}
 						}
 					}
@@ -57,7 +57,7 @@ public class PathControlBoundaryMarker : MonoBehaviour {
 					
 						foreach(Spawner currentPlayerSpawner in spawnerArray1) {
 							if(currentPlayerSpawner.isLocalPlayer) {
-								currentPlayerSpawner.CallCmd_ChangeSoldierLane(currentSoldier.netId, tempLane1);
+								currentPlayerSpawner.Cmd_ChangeSoldierLane(currentSoldier.netId, tempLane1);
 							}
 						}
 				}
@@ -79,7 +79,7 @@ public class PathControlBoundaryMarker : MonoBehaviour {
 						
 						foreach(Spawner currentPlayerSpawner in spawnerArray) {
 							if(currentPlayerSpawner.isLocalPlayer) {
-								currentPlayerSpawner.CallCmd_ChangeSledLane(currentSoldier.netId, tempLane);
+								currentPlayerSpawner.Cmd_ChangeSledLane(currentSoldier.netId, tempLane);
 							}
 						}
 					}
@@ -92,7 +92,7 @@ public class PathControlBoundaryMarker : MonoBehaviour {
 					
 						foreach(Spawner currentPlayerSpawner in spawnerArray1) {
 							if(currentPlayerSpawner.isLocalPlayer) {
-								currentPlayerSpawner.CallCmd_ChangeSledLane(currentSoldier.netId, tempLane1);
+								currentPlayerSpawner.Cmd_ChangeSledLane(currentSoldier.netId, tempLane1);
 							}
 						}
 				}
@@ -114,7 +114,7 @@ public class PathControlBoundaryMarker : MonoBehaviour {
 						
 						foreach(Spawner currentPlayerSpawner in spawnerArray) {
 							if(currentPlayerSpawner.isLocalPlayer) {
-								currentPlayerSpawner.CallCmd_ChangeMedicLane(currentSoldier.netId, tempLane);
+								currentPlayerSpawner.Cmd_ChangeMedicLane(currentSoldier.netId, tempLane);
 							}
 						}
 					}
@@ -127,7 +127,7 @@ public class PathControlBoundaryMarker : MonoBehaviour {
 					
 						foreach(Spawner currentPlayerSpawner in spawnerArray1) {
 							if(currentPlayerSpawner.isLocalPlayer) {
-								currentPlayerSpawner.CallCmd_ChangeMedicLane(currentSoldier.netId, tempLane1);
+								currentPlayerSpawner.Cmd_ChangeMedicLane(currentSoldier.netId, tempLane1);
 							}
 						}
 				}

@@ -64,7 +64,7 @@ public class PathControlButton : MonoBehaviour {
 					
 		foreach(Spawner currentPlayerSpawner in spawnerArray) {
 			if(currentPlayerSpawner.isLocalPlayer) {
-				currentPlayerSpawner.CallCmd_SetDirectionBoundaryPath(this.currentBoundary.gameObject.name, currentPath);
+				currentPlayerSpawner.Cmd_SetDirectionBoundaryPath(this.currentBoundary.gameObject.name, currentPath);
 			}
 		}
 		

@@ -24,9 +24,9 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 		txt_Timer = GameObject.Find ("txt_Timer").GetComponent<Text>();
 		GameObject player = (GameObject)Instantiate (currentNetworkManager.playerPrefab, new Vector3(0, 0, 00), new Quaternion(00, 0, 00, 00));
 		NetworkServer.Spawn (player);
-		player.GetComponent<Spawner> ().Networkfaction = 1;
+		player.GetComponent<Spawner> ().faction = 1;
 		player.GetComponent<Spawner> ().AI = false;
-		player.GetComponent<Spawner> ().Networkcredits = 3000;
+		player.GetComponent<Spawner> ().credits = 3000;
 		player.GetComponent<Spawner> ().baseMaxSoldiers = 100;
 		player.GetComponent<Spawner> ().baseEnergyRegen = 3;
 		startTime = DateTime.Now;
@@ -48,7 +48,7 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 					// Credits are raised before the spawns so the nine soldiers and the fort can
 					// all be paid for; the soldier index order here is what the slot placement
 					// below relies on.
-					sp.Networkcredits = 20000;
+					sp.credits = 20000;
 					sp.spawnSoldier(2);
 					sp.spawnSoldier(0);
 					sp.spawnSoldier(0);
@@ -70,7 +70,7 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 					sp.economyOverride = true;
 				}
 				else{
-					sp.Networkcredits = 3000;
+					sp.credits = 3000;
 					sp.economyOverride = false;
 				}
 			}
@@ -82,22 +82,22 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 				// 3 and soldiers 0 to 7, so fewer of any would throw.
 				if(sp.faction == 1 && sp.spawnedSnowForts.Count == 2){
 					foreach(SnowFort sf in sp.spawnedSnowForts){
-						sp.Networkcredits = 20000;
+						sp.credits = 20000;
 						// Lowers every fort to y = -0.5 and forces level 3 with all blocks built
 						// at full health and all slots open, so the player faces a complete fort.
-						sf.NetworkcurrentPosition = new Vector3(sf.currentPosition.x , -0.5f, sf.currentPosition.z);
+						sf.currentPosition = new Vector3(sf.currentPosition.x , -0.5f, sf.currentPosition.z);
 						positionsSet = true;
-						sf.Networklevel = 3;
+						sf.level = 3;
 						foreach(SnowBlock block in sf.blocks){
-							block.Networkactive = true;
-							block.Networkplaced = true;
-							block.Networkbuilt = true;
-							block.Networkhealth = block.maxHealth;
+							block.active = true;
+							block.placed = true;
+							block.built = true;
+							block.health = block.maxHealth;
 						}
 						sf.updateFortToLevel();
 						foreach(SnowFortSlot slot in sf.slots){
-							slot.Networkactive = true;
-							slot.Networkclosed = false;
+							slot.active = true;
+							slot.closed = false;
 						}
 					}
 					// Soldiers 0-3 go beside slots 0-3 of fort 1 and soldiers 4-7 beside fort 0.
@@ -166,7 +166,7 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 				foreach(Spawner sp in spawners){
 					if(sp.faction == 1){
 						sp.spawnSoldier(3);
-						sp.Networkcredits = 3000;
+						sp.credits = 3000;
 					}
 					GameObject.Find("txt_Warning").GetComponent<Text>().text = string.Empty ;
 				}
@@ -205,10 +205,10 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 		//make a fort
 		GameObject sf = (GameObject)Instantiate (sp.fortPrefab, new Vector3(0, 0, 0), new Quaternion(00, 0, 00, 00));
 		SnowFort snowFort = sf.GetComponent<SnowFort>();
-		snowFort.Networkfaction = sp.faction;
+		snowFort.faction = sp.faction;
 		sp.currentSelection = sf;
 		sp.placing = true;
-		snowFort.NetworkcurrentPosition = new Vector3(24, .5f, -10);
+		snowFort.currentPosition = new Vector3(24, .5f, -10);
 		sp.placeFort(true);
 	}
 	/// <summary>
@@ -218,34 +218,34 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 	void placeSnowmen(Spawner sp){
 		GameObject snow1 = (GameObject)Instantiate (sp.snowmanPrefab, new Vector3(0, 0, 0), new Quaternion(00,0, 00, 00));
 		Snowman snowman = snow1.GetComponent<Snowman>();
-		snowman.Networkfaction = sp.faction;
+		snowman.faction = sp.faction;
 		sp.currentSelection = snow1;
 		sp.placing = true;
-		snowman.NetworkcurrentPosition = new Vector3(32, sp.transform.position.y, -10);
+		snowman.currentPosition = new Vector3(32, sp.transform.position.y, -10);
 		sp.placeSnowman(true);
 		//2
 		snow1 = (GameObject)Instantiate (sp.snowmanPrefab, new Vector3(0, 0, 0), new Quaternion(00, 0, 00, 00));
 		snowman = snow1.GetComponent<Snowman>();
-		snowman.Networkfaction = sp.faction;
+		snowman.faction = sp.faction;
 		sp.currentSelection = snow1;
 		sp.placing = true;
-		snowman.NetworkcurrentPosition = new Vector3(36, sp.transform.position.y, -10);
+		snowman.currentPosition = new Vector3(36, sp.transform.position.y, -10);
 		sp.placeSnowman(true);
 		//3
 		snow1 = (GameObject)Instantiate (sp.snowmanPrefab, new Vector3(0, 0, 0), new Quaternion(00, 0, 00, 00));
 		snowman = snow1.GetComponent<Snowman>();
-		snowman.Networkfaction = sp.faction;
+		snowman.faction = sp.faction;
 		sp.currentSelection = snow1;
 		sp.placing = true;
-		snowman.NetworkcurrentPosition = new Vector3(40, sp.transform.position.y, -10);
+		snowman.currentPosition = new Vector3(40, sp.transform.position.y, -10);
 		sp.placeSnowman(true);
 		//4
 		snow1 = (GameObject)Instantiate (sp.snowmanPrefab, new Vector3(0, 0, 0), new Quaternion(00, 0, 00, 00));
 		snowman = snow1.GetComponent<Snowman>();
-		snowman.Networkfaction = sp.faction;
+		snowman.faction = sp.faction;
 		sp.currentSelection = snow1;
 		sp.placing = true;
-		snowman.NetworkcurrentPosition = new Vector3(19, -.4f, -10);
+		snowman.currentPosition = new Vector3(19, -.4f, -10);
 		sp.placeSnowman(true);
 	}
 

@@ -22,9 +22,9 @@ public class SinglePlayerEndlessWavesScenario : SinglePlayerScenario {
 		txt_Timer = GameObject.Find ("txt_Timer").GetComponent<Text>();
 		GameObject player = (GameObject)Instantiate (currentNetworkManager.playerPrefab, new Vector3(0, 0, 00), new Quaternion(00, 0, 00, 00));
 		NetworkServer.Spawn (player);
-		player.GetComponent<Spawner> ().Networkfaction = 1;
+		player.GetComponent<Spawner> ().faction = 1;
 		player.GetComponent<Spawner> ().AI = false;
-		player.GetComponent<Spawner> ().Networkcredits = 2000;
+		player.GetComponent<Spawner> ().credits = 2000;
 		player.GetComponent<Spawner> ().baseMaxSoldiers = 100;
 		player.GetComponent<Spawner> ().baseEnergyRegen = 3;
 		startTime = DateTime.Now;
@@ -67,7 +67,7 @@ public class SinglePlayerEndlessWavesScenario : SinglePlayerScenario {
 						sp.GetComponent<EnemySpawnerEndlessWavesAI>().activeAI = false;
 					}
 					else{
-						sp.Networkcredits = 6250;
+						sp.credits = 6250;
 						sp.economyOverride = true;
 						cc.minX = -20;
 						cc.maxX = 20;
@@ -80,7 +80,7 @@ public class SinglePlayerEndlessWavesScenario : SinglePlayerScenario {
 					// the waves come without a fort.
 					if(sp.faction == 1 && sp.spawnedSnowForts.Count > 0){
 						foreach(SnowFort sf in sp.spawnedSnowForts){
-							sf.NetworkcurrentPosition = new Vector3(-10000, sf.currentPosition.y, sf.currentPosition.z);
+							sf.currentPosition = new Vector3(-10000, sf.currentPosition.y, sf.currentPosition.z);
 							positionsSet = true;
 						}
 					}

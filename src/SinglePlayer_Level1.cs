@@ -37,10 +37,10 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 
 		// Faction 1 is the enemy side; Update later searches for faction 1 to attach the enemy AI,
 		// and treats faction 0 as the player.
-		go.GetComponent<Spawner>().Networkfaction = 1;
+		go.GetComponent<Spawner>().faction = 1;
 		go.GetComponent<Spawner>().AI = false;
 		// Gives the enemy 2000 credits at start.
-		go.GetComponent<Spawner>().Networkcredits = 2000;
+		go.GetComponent<Spawner>().credits = 2000;
 
 		// Saves the player's tooltip preference before Update forces it to 0 every frame.
 		prevToolTipSetting = PlayerPrefs.GetInt("showToolTips");
@@ -197,10 +197,10 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 				camera_Main.inputEnabled = false;
 				foreach (SnowFort thisFort in AISpawner.spawnedSnowForts)
 				{
-					thisFort.slots[0].Networkclosed = false;
-					thisFort.slots[1].Networkclosed = false;
-					thisFort.slots[2].Networkclosed = false;
-					thisFort.slots[3].Networkclosed = false;
+					thisFort.slots[0].closed = false;
+					thisFort.slots[1].closed = false;
+					thisFort.slots[2].closed = false;
+					thisFort.slots[3].closed = false;
 				}
 				currentStep = 1;
 			}
@@ -211,17 +211,17 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 				// Mute the ai sound
 				AISpawner.GetComponent<AudioSource>().volume = 0;
 				// Send an enemy to set off the attack
-				AISpawner.CallCmd_SpawnSoldier(0);
-				AISpawner.CallCmd_SpawnSoldier(2);
+				AISpawner.Cmd_SpawnSoldier(0);
+				AISpawner.Cmd_SpawnSoldier(2);
 				currentStep = 2;
 				// The slots are opened again after the spawn calls, so they stay open whatever the
 				// spawns do to them.
 				foreach (SnowFort thisFort in AISpawner.spawnedSnowForts)
 				{
-					thisFort.slots[0].Networkclosed = false;
-					thisFort.slots[1].Networkclosed = false;
-					thisFort.slots[2].Networkclosed = false;
-					thisFort.slots[3].Networkclosed = false;
+					thisFort.slots[0].closed = false;
+					thisFort.slots[1].closed = false;
+					thisFort.slots[2].closed = false;
+					thisFort.slots[3].closed = false;
 				}
 			}
 			
@@ -571,7 +571,7 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 				SnowFort interactedFort = playerSpawner.spawnedSnowForts[0] as SnowFort;
 				interactedFort.hideInterface();
 				txt_Tutorial.text = "The first: Hurlers. A long range offensive focused unit, capable of throwing the most snow over the longest range.";
-				((Spawner) playerSpawner).NetworkhurlerReady = false;
+				((Spawner) playerSpawner).hurlerReady = false;
 				ability = "btn_Hurler";
 				GameObject.Find(ability).transform.position = new Vector3( GameObject.Find(ability).transform.position.x, 10, 0);
 				showContinueButton();
@@ -583,7 +583,7 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 				interactedFort.hideInterface();
 				interactedFort.btn_Upgrade.transform.position = new Vector3(10000, 10000, 10000);
 				txt_Tutorial.text = "The second: Defenders. A mid range defensive unit. Armed with a shield, this soldier can soak up incoming damage... But is also capable of returning fire.";
-				((Spawner) playerSpawner).NetworkdefenderReady = false;
+				((Spawner) playerSpawner).defenderReady = false;
 				ability = "btn_Hurler";
 				GameObject.Find(ability).transform.position = new Vector3( GameObject.Find(ability).transform.position.x, 10000, -10000 );
 				ability = "btn_Defender";
@@ -689,7 +689,7 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 				interactedFort.hideInterface();
 				interactedFort.btn_Upgrade.transform.position = new Vector3(10000, 10000, 10000);
 				txt_Tutorial.text = "Now we need the third type of infantry: Builders. Capable of building and upgrading Snowforts and Snowmen. Builders are deadly at close range.";
-				((Spawner) playerSpawner).NetworkbuilderReady = false;
+				((Spawner) playerSpawner).builderReady = false;
 				ability = "btn_Builder";
 				GameObject.Find(ability).transform.position = new Vector3( GameObject.Find(ability).transform.position.x, 10, 0);
 				showContinueButton();
@@ -701,7 +701,7 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 				interactedFort.hideInterface();
 				hideContinueButton();
 				txt_Tutorial.text = "<b>Summon a builder to actually build the snowman</b>. Until it's built any enemy can destroy that snowman just by getting close to it.";
-				((Spawner) playerSpawner).NetworkbuilderReady = true;
+				((Spawner) playerSpawner).builderReady = true;
 				currentStep ++;
 			}
 			
@@ -745,7 +745,7 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 				// the promotion happened by energy falling below 60.
 				if(playerSpawner.currentEnergy < 60f)
 				{
-					((Spawner) playerSpawner).NetworkcurrentEnergy = 60f;
+					((Spawner) playerSpawner).currentEnergy = 60f;
 				}
 				// Clears the selection so the player must choose a soldier for the promotion.
 				playerSpawner.currentSelection = null;

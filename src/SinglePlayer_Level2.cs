@@ -37,9 +37,9 @@ public class SinglePlayer_Level2 : SinglePlayerScenario {
     void Start() {
         GameObject go = (GameObject)Instantiate(currentNetworkManager.playerPrefab, new Vector3(0, 0, 0), new Quaternion(0, 0, 0, 0));
         NetworkServer.Spawn(go);
-        go.GetComponent<Spawner>().Networkfaction = 1;
+        go.GetComponent<Spawner>().faction = 1;
         go.GetComponent<Spawner>().AI = false;
-        go.GetComponent<Spawner>().Networkcredits = 2000;
+        go.GetComponent<Spawner>().credits = 2000;
 
         prevToolTipSetting = PlayerPrefs.GetInt("showToolTips");
 
@@ -132,18 +132,18 @@ public class SinglePlayer_Level2 : SinglePlayerScenario {
             // Credits are pinned every frame until step 7, so nothing spent before then stays
             // spent.
             if (currentStep < 7) {
-                AISpawner.Networkcredits = 1500;
-                playerSpawner.Networkcredits = 1200;
+                AISpawner.credits = 1500;
+                playerSpawner.credits = 1200;
             }
 
 
             // Leaves only slot 0 open on each AI fort for the opening; step 12 opens all four.
             if (currentStep == 0) {
                 foreach (SnowFort fort in AISpawner.spawnedSnowForts) {
-                    fort.slots[0].Networkclosed = false;
-                    fort.slots[1].Networkclosed = true;
-                    fort.slots[2].Networkclosed = true;
-                    fort.slots[3].Networkclosed = true;
+                    fort.slots[0].closed = false;
+                    fort.slots[1].closed = true;
+                    fort.slots[2].closed = true;
+                    fort.slots[3].closed = true;
                 }
                 currentStep = 1;
             }
@@ -158,7 +158,7 @@ public class SinglePlayer_Level2 : SinglePlayerScenario {
             if (currentStep == 2) {
                 SnowFort fort = (SnowFort)AISpawner.spawnedSnowForts[0];
                 foreach (SnowBlock block in fort.blocks) {
-                    block.Networkhealth = 0;
+                    block.health = 0;
                 }
                 pnl_Tutorial.gameObject.SetActive(true);
                 txt_Tutorial.text = "Commander! Scouts are reporting that the enemy is approaching a snowfort we've recently captured!\n\nIt looks like they want it back!";
@@ -252,7 +252,7 @@ public class SinglePlayer_Level2 : SinglePlayerScenario {
             if (currentStep == 9) {
                 if (playerSpawner.spawnedSoldiers.Count > 0) {
                     currentStep += 1;
-                    AISpawner.CallCmd_SpawnSoldier(1);
+                    AISpawner.Cmd_SpawnSoldier(1);
                 }
 
                 if (Time.frameCount % 30 == 0) {
@@ -304,18 +304,18 @@ public class SinglePlayer_Level2 : SinglePlayerScenario {
             if (currentStep == 12) {
                 exclamationMark.transform.position = new Vector3(10000, 10000, 10000);
                 txt_Tutorial.text = "Don't forget to keep an eye out for any approaching enemies while you build up your base.";
-                AISpawner.CallCmd_SpawnSoldier(0);
+                AISpawner.Cmd_SpawnSoldier(0);
                 Hurler hurler = (Hurler)AISpawner.spawnedSoldiers[1];
-                hurler.Networkammo = 3;
-                hurler.Networklevel = 2;
+                hurler.ammo = 3;
+                hurler.level = 2;
                 // Boosts this one enemy hurler: 3 ammo, level 2, and 1.25 times its throwing
                 // power, for example 10 becomes 12.5.
-                hurler.NetworkthrowingPower = hurler.throwingPower * 1.25f;
+                hurler.throwingPower = hurler.throwingPower * 1.25f;
                 foreach (SnowFort fort in AISpawner.spawnedSnowForts) {
-                    fort.slots[0].Networkclosed = false;
-                    fort.slots[1].Networkclosed = false;
-                    fort.slots[2].Networkclosed = false;
-                    fort.slots[3].Networkclosed = false;
+                    fort.slots[0].closed = false;
+                    fort.slots[1].closed = false;
+                    fort.slots[2].closed = false;
+                    fort.slots[3].closed = false;
                 }
                 objectName = "btn_Hurler";
                 GameObject.Find(objectName).transform.position = new Vector3(GameObject.Find(objectName).transform.position.x, 10, -100);

@@ -209,9 +209,9 @@ public class SinglePlayer_Level3 : SinglePlayerScenario
                 // The enemy spawner steps 5 units back before its two soldiers, type 0, come out;
                 // the player gets one soldier, type 1, which the following text calls the builder.
                 AISpawner.transform.position = new Vector3(AISpawner.transform.position.x - 5.0f, AISpawner.transform.position.y, AISpawner.transform.position.z);
-                AISpawner.CmdSpawnSoldier(0);
-                AISpawner.CmdSpawnSoldier(0);
-                playerSpawner.CmdSpawnSoldier(1);
+                AISpawner.Cmd_SpawnSoldier(0);
+                AISpawner.Cmd_SpawnSoldier(0);
+                playerSpawner.Cmd_SpawnSoldier(1);
                 currentStep++;
             }
 

@@ -76,9 +76,9 @@ public class SinglePlayer_Level4 : SinglePlayerScenario{
 		// Update later searches for to find the enemy spawner. AI stays false here and is switched
 		// on only once Update finds both spawners.
 		NetworkServer.Spawn(AIplayer);
-		AIplayer.GetComponent<Spawner>().Networkfaction = 1;
+		AIplayer.GetComponent<Spawner>().faction = 1;
 		AIplayer.GetComponent<Spawner>().AI = false;
-		AIplayer.GetComponent<Spawner>().Networkcredits = 2000;
+		AIplayer.GetComponent<Spawner>().credits = 2000;
 
 		// Saves the player's tooltip preference before Update forces it to 0 on every frame. The
 		// saved value is only stored here and is not written back in this class.
@@ -188,8 +188,8 @@ public class SinglePlayer_Level4 : SinglePlayerScenario{
 			{
 				// Credits are reset every frame until step 8, so anything spent during the early
 				// tutorial is refilled on the next frame.
-				AISpawner.Networkcredits = 1500;
-				playerSpawner.Networkcredits = 1200;
+				AISpawner.credits = 1500;
+				playerSpawner.credits = 1200;
 			}
 
 			//initiates tutorial by closing the gate for the AI as required.
@@ -200,10 +200,10 @@ public class SinglePlayer_Level4 : SinglePlayerScenario{
 				{
 					// Sets slots 0 to 3 on every enemy fort, so each fort must have at least four
 					// slots.
-					aiFort.slots[0].Networkclosed = false;
-					aiFort.slots[1].Networkclosed = false;
-					aiFort.slots[2].Networkclosed = true;
-					aiFort.slots[3].Networkclosed = true;
+					aiFort.slots[0].closed = false;
+					aiFort.slots[1].closed = false;
+					aiFort.slots[2].closed = true;
+					aiFort.slots[3].closed = true;
 				}
 
 				currentStep = 1;
@@ -214,7 +214,7 @@ public class SinglePlayer_Level4 : SinglePlayerScenario{
 			{
 				// Mutes the enemy spawner before it spawns its first soldier.
 				AISpawner.GetComponent<AudioSource>().volume = 0f;
-				AISpawner.CallCmd_SpawnSoldier(0);
+				AISpawner.Cmd_SpawnSoldier(0);
 				currentStep = 2; //here is where you need to change this variable to skip the opening messages.
 			}
 
@@ -232,7 +232,7 @@ public class SinglePlayer_Level4 : SinglePlayerScenario{
 			//indicates that the enemy is now present, hides tutorial.
 			if(currentStep == 3)
 			{
-				AISpawner.CallCmd_SpawnSoldier(0);
+				AISpawner.Cmd_SpawnSoldier(0);
 				// Assumes the player already has at least one spawned snow fort. Index 0 throws if
 				// the list is empty.
 				SnowFort fort = (SnowFort)playerSpawner.spawnedSnowForts[0];
@@ -306,7 +306,7 @@ public class SinglePlayer_Level4 : SinglePlayerScenario{
 				GameObject.Find(targetGameObjectName).transform.position = new Vector3(GameObject.Find(targetGameObjectName).transform.position.x, 10f, -100f);
 				// Readiness is cleared every frame while these steps show, so the revealed buttons
 				// cannot be used during the explanation.
-				playerSpawner.NetworkcatapultReady = false;
+				playerSpawner.catapultReady = false;
 
 				txt_Tutorial.text = "Introducing the catapult. Capable of long range and high damage, the catapult can easily reach that higher ground.";
 				
@@ -322,8 +322,8 @@ public class SinglePlayer_Level4 : SinglePlayerScenario{
 				GameObject.Find(targetGameObjectName).transform.position = new Vector3(GameObject.Find(targetGameObjectName).transform.position.x, 10000f, -100f);
 				targetGameObjectName = "btn_RequestTransport";
 				GameObject.Find(targetGameObjectName).transform.position = new Vector3(GameObject.Find(targetGameObjectName).transform.position.x, 10f, -100f);
-				playerSpawner.NetworkcatapultReady = false;
-				playerSpawner.NetworktransportReady = false;
+				playerSpawner.catapultReady = false;
+				playerSpawner.transportReady = false;
 				txt_Tutorial.text = "The second way to that base is the snow-rocket propelled sled. ";
 				
 				showContinueButton();
@@ -334,8 +334,8 @@ public class SinglePlayer_Level4 : SinglePlayerScenario{
 				string targetGameObjectName = "btn_RequestTransport";
 				GameObject.Find(targetGameObjectName).transform.position = new Vector3(GameObject.Find(targetGameObjectName).transform.position.x, 10f, -100f);
 				
-				playerSpawner.NetworkcatapultReady = false;
-				playerSpawner.NetworktransportReady = false;
+				playerSpawner.catapultReady = false;
+				playerSpawner.transportReady = false;
 				txt_Tutorial.text = "The second way to that base is the snow-rocket propelled sled.\nA marvel of snow engineering. The sled can pick up and deliver up to 3 troops right to their doorstep.";
 
 				showContinueButton();
@@ -346,8 +346,8 @@ public class SinglePlayer_Level4 : SinglePlayerScenario{
 				string targetGameObjectName = "btn_RequestTransport";
 				GameObject.Find(targetGameObjectName).transform.position = new Vector3(GameObject.Find(targetGameObjectName).transform.position.x, 10000f, -100f);
 				
-				playerSpawner.NetworkcatapultReady = false;
-				playerSpawner.NetworktransportReady = false;
+				playerSpawner.catapultReady = false;
+				playerSpawner.transportReady = false;
 				txt_Tutorial.text = "Build an army and take that base!\n\nGood luck!";
 
 				showContinueButton();

@@ -64,7 +64,7 @@ public class UpgradeButton : MonoBehaviour {
 		    // this client.
 		    if(spawner.isLocalPlayer)
 			{
-		      spawner.CallCmd_UpgradeSnowFort(currentFortNetID);
+		      spawner.Cmd_UpgradeSnowFort(currentFortNetID);
 			}
 		}
     }

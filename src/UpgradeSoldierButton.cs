@@ -43,7 +43,7 @@ public class UpgradeSoldierButton : MonoBehaviour {
             // sends the command and plays a click.
             if (spawner.faction == faction)
             {
-                spawner.CallCmd_UpgradeSoldier(currentSoldierNetID, upgradeIndex);
+                spawner.Cmd_UpgradeSoldier(currentSoldierNetID, upgradeIndex);
                 playSoundClick(0);
             }
         }

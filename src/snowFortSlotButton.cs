@@ -110,7 +110,7 @@ public class SnowFortSlotButton : MonoBehaviour
             if (spawner.isLocalPlayer)
             {
                 // Ask the server to cycle the slot for all clients
-                spawner.CallCmd_CycleSlot(currentSlot.netId);
+                spawner.Cmd_CycleSlot(currentSlot.netId);
             }
         }
 

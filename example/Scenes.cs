@@ -1,0 +1,148 @@
+using System;
+using Soomla.Store.Example;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+
+/// <summary>
+/// The bare scenes: for each scene the scripts load, only the objects they look up, the
+/// components they read, the prefabs their fields hold and the scene's button wiring. No art.
+/// </summary>
+public static partial class Scenes
+{
+	public static void Register()
+	{
+		EngineHost.RegisterScene("Main", MainScene);
+	}
+
+	// ---- building blocks ----
+
+	public static GameObject Ui(string name, Transform parent, float x = 0, float y = 0)
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<RectTransform>();
+		go.layer = LayerMask.NameToLayer("UI");
+		if(parent != null) go.transform.parent = parent;
+		go.transform.localPosition = new Vector3(x, y, 0);
+		return go;
+	}
+
+	public static Text Label(string name, Transform parent, float x = 0, float y = 0, string text = "")
+	{
+		Text t = Ui(name, parent, x, y).AddComponent<Text>();
+		t.text = text;
+		return t;
+	}
+
+	public static Image Picture(string name, Transform parent, float x = 0, float y = 0)
+	{
+		return Ui(name, parent, x, y).AddComponent<Image>();
+	}
+
+	public static Button Press(string name, Transform parent, float x, float y, Action onClick)
+	{
+		GameObject go = Ui(name, parent, x, y);
+		go.AddComponent<Image>();
+		Button b = go.AddComponent<Button>();
+		if(onClick != null) b.onClick.AddListener(() => onClick());
+		return b;
+	}
+
+	public static GameObject Thing(string name, float x, float y, Transform parent = null)
+	{
+		GameObject go = new GameObject(name);
+		if(parent != null) go.transform.parent = parent;
+		go.transform.localPosition = new Vector3(x, y, 0);
+		return go;
+	}
+
+	static Camera MainCamera(float x, float y)
+	{
+		GameObject go = Thing("Main Camera", x, y);
+		go.transform.position = new Vector3(x, y, -10);
+		go.tag = "MainCamera";
+		return go.AddComponent<Camera>();
+	}
+
+	// ---- "Main": the main menu ----
+
+	static void MainScene()
+	{
+		MainCamera(0, 0);
+		GameObject canvas = Ui("Canvas", null);
+
+		GameObject menuGO = Thing("MainMenu", 0, 0);
+		MainMenu menu = menuGO.AddComponent<MainMenu>();
+		menu.musicAudioSource = menuGO.AddComponent<AudioSource>();
+		menu.hurlerPrefab = Prefabs.Soldier<Hurler>("Hurler");
+		menu.builderPrefab = Prefabs.Soldier<Builder>("Builder");
+		menu.defenderPrefab = Prefabs.Soldier<Defender>("Defender");
+
+		Scenery.Tree(-9, -1);
+
+		GameObject store = Thing("Store", 0, 0);
+		store.AddComponent<ASFTFInGameStore>();
+		store.AddComponent<MainMenuAds>();
+		store.AddComponent<Example>();
+
+		Transform main = Ui("Panel_MainMenu", canvas.transform).transform;
+		MenuButton(menu, "btn_SinglePlayer", main, 0, 200, menu.btn_SinglePlayerClick);
+		MenuButton(menu, "btn_Tutorials", main, 0, 140, menu.LoadSinglePlayer);
+		MenuButton(menu, "btn_Multiplayer", main, 0, 80, menu.LoadNetworkLobby);
+		menu.btn_Store = MenuButton(menu, "btn_Store", main, 0, 20, menu.btn_StoreClick);
+		menu.btn_Music = Press("btn_Music", main, -560, -300, menu.toggleMusic);
+		Picture("Music", menu.btn_Music.transform);
+		menu.btn_Sound = Press("btn_Sound", main, -480, -300, menu.toggleSound);
+		Picture("SoundWaves", menu.btn_Sound.transform);
+		menu.btn_GooglePlayLogin = Press("btn_GooglePlayLogin", main, 560, -300, menu.googlePlayAuthenticate);
+		menu.btn_Leaderboard = Press("btn_Leaderboard", main, 480, -300, menu.showLeaderBoard);
+		menu.btn_Achievements = Press("btn_Achievements", main, 560, -300, menu.showAchievements);
+		menu.txt_PlayerName = Label("txt_PlayerName", main, 480, -240);
+		menu.txt_PlayerName.enabled = false;
+		Label("txt_Stats_SinglePlayer", main, -500, 300);
+		Label("txt_Stats_SinglePlayerWon", main, -500, 270);
+		Label("txt_Stats_MultiPlayer", main, -500, 240);
+		Label("txt_Stats_MultiPlayerWon", main, -500, 210);
+
+		// The games panel sits inside the level select, so it moves with it.
+		Transform levels = Ui("Panel_SinglePlayerLevelSelect", canvas.transform).transform;
+		Level("btn_Level1", levels, -300, menu.LoadSinglePlayerLevel1);
+		Level("btn_Level2", levels, -100, menu.LoadSinglePlayerLevel2);
+		Level("btn_Level3", levels, 100, menu.LoadSinglePlayerLevel3);
+		Level("btn_Level4", levels, 300, menu.LoadSinglePlayerLevel4);
+		MenuButton(menu, "btn_SinglePlayerBack", levels, 0, -300, menu.btn_SinglePlayerBackClick);
+		Transform games = Ui("Panel_SPGames", levels).transform;
+		MenuButton(menu, "btn_WideOpenSmall", games, -300, -100, menu.LoadSinglePlayerWideOpenSmall);
+		MenuButton(menu, "btn_WideOpen", games, -100, -100, menu.LoadSinglePlayerWideOpen);
+		MenuButton(menu, "btn_TwoHills", games, 100, -100, menu.LoadSinglePlayerTwoHills);
+		MenuButton(menu, "btn_BigHill", games, 300, -100, menu.LoadSinglePlayerBigHill);
+		MenuButton(menu, "btn_WideOpenEndlessBlue", games, -200, -200, menu.LoadSinglePlayerWideOpenEndlessBlue);
+		Label("txt_WideOpen_EndlessWavesTimer", games, -200, -230);
+		MenuButton(menu, "btn_WideOpenCrushTheFort", games, 200, -200, menu.LoadSinglePlayerWideOpenCrushTheFort);
+		Label("txt_WideOpen_CrushTheFortTimer", games, 200, -230);
+
+		Transform storePanel = Ui("Panel_Store", canvas.transform).transform;
+		Button noAds = Press("btn_NoAds", storePanel, 0, 100, menu.btn_BuyNoAdsClick);
+		Label("Title", noAds.transform, 0, 20);
+		Label("Description", noAds.transform, 0, -20, "No More Ads!");
+		Image purchased = Picture("Purchased", Picture("Image", noAds.transform).transform);
+		purchased.enabled = false;
+		MenuButton(menu, "btn_RestorePurchases", storePanel, 0, -100, menu.btn_RestorePurchasesClick);
+		MenuButton(menu, "btn_StoreBack", storePanel, 0, -200, menu.btn_StoreBackClick);
+	}
+
+	static Button MenuButton(MainMenu menu, string name, Transform parent, float x, float y, Action onClick)
+	{
+		Button b = Press(name, parent, x, y, onClick);
+		Host.Hover(b.gameObject, () => menu.MainMenuButtonOver(b), () => menu.MainMenuButtonOut(b));
+		b.GetComponent<RectTransform>().offsetMin = new Vector2(20, 0);
+		b.GetComponent<RectTransform>().offsetMax = new Vector2(-20, 0);
+		return b;
+	}
+
+	static void Level(string name, Transform parent, float x, Action onClick)
+	{
+		Button b = Press(name, parent, x, 100, onClick);
+		Picture("Completed", Picture("Image", b.transform).transform).enabled = false;
+	}
+}

@@ -1,0 +1,3 @@
+public class status {
+	public const int FALLING = 0;
+}

@@ -87,14 +87,31 @@ public static class Host
 		return go;
 	}
 
-	// A UI element is on the screen when its centre is; the scenes hide panels by moving them away.
-	static bool OnScreen(GameObject go)
+	// Where the player sees an object, in screen pixels: a screen-space UI element stands at its
+	// position, anything else where the camera shows it (at the middle of its collider).
+	static Vector3 OnScreenAt(GameObject go)
 	{
-		Vector3 p = go.transform.position;
-		return Math.Abs(p.x) < 1280 && Math.Abs(p.y) < 720;
+		Vector3 p = Aim(go);
+		Camera cam = Camera.main;
+		return go.transform.root is RectTransform || cam == null ? p : cam.WorldToScreenPoint(p);
 	}
 
-	static bool IsUI(GameObject go) { return go.transform is RectTransform; }
+	static Vector3 Aim(GameObject go)
+	{
+		BoxCollider2D box = go.GetComponent<BoxCollider2D>();
+		if(box == null) return go.transform.position;
+		Vector3 s = go.transform.localScale;
+		return go.transform.position + new Vector3(box.offset.x * s.x, box.offset.y * s.y, 0);
+	}
+
+	// Off the screen's edges, or put behind the camera (z -1000), an object can't be seen.
+	static bool OnScreen(GameObject go)
+	{
+		Vector3 p = OnScreenAt(go);
+		return p.x >= 0 && p.x <= 1280 && p.y >= 0 && p.y <= 720 && go.transform.position.z > -500;
+	}
+
+	static bool IsUI(GameObject go) { return go.GetComponent<Graphic>() != null || go.GetComponent<Button>() != null; }
 
 	static void Leave()
 	{
@@ -102,26 +119,22 @@ public static class Host
 		hovered = null;
 	}
 
+	static void Enter(GameObject go)
+	{
+		if(go == hovered) return;
+		Leave();
+		hovered = go;
+		if(hovers.ContainsKey(go)) hovers[go][0]();
+	}
+
 	static void Point(string name)
 	{
 		GameObject go = Named(name);
 		if(go == null) return;
-		if(IsUI(go))
-		{
-			if(!OnScreen(go)) { Console.WriteLine(name + " is not on the screen."); return; }
-			if(go != hovered)
-			{
-				Leave();
-				hovered = go;
-				if(hovers.ContainsKey(go)) hovers[go][0]();
-			}
-			EngineHost.PointAtUI(go);
-		}
-		else
-		{
-			Leave();
-			EngineHost.PointAtWorld(go.transform.position);
-		}
+		if(!OnScreen(go)) { Console.WriteLine(name + " is not on the screen."); return; }
+		Enter(go);
+		if(IsUI(go)) EngineHost.PointAtUI(go);
+		else EngineHost.PointAtWorld(Aim(go));
 		EngineHost.Frame();
 	}
 
@@ -129,23 +142,14 @@ public static class Host
 	{
 		GameObject go = Named(name);
 		if(go == null) return;
-		if(IsUI(go))
-		{
-			if(!OnScreen(go)) { Console.WriteLine(name + " is not on the screen."); return; }
-			Button button = go.GetComponent<Button>();
-			if(button != null && !button.interactable) Console.WriteLine(name + " can't be clicked now.");
-			if(go != hovered)
-			{
-				Leave();
-				hovered = go;
-				if(hovers.ContainsKey(go)) hovers[go][0]();
-			}
-			EngineHost.ClickUI(go);
-		}
+		if(!OnScreen(go)) { Console.WriteLine(name + " is not on the screen."); return; }
+		Button button = go.GetComponent<Button>();
+		if(button != null && !button.interactable) Console.WriteLine(name + " can't be clicked now.");
+		Enter(go);
+		if(IsUI(go)) EngineHost.ClickUI(go);
 		else
 		{
-			Leave();
-			EngineHost.PointAtWorld(go.transform.position);
+			EngineHost.PointAtWorld(Aim(go));
 			EngineHost.Press();
 		}
 	}
@@ -171,7 +175,7 @@ public static class Host
 		GameObject go = Named(name);
 		if(go == null) return;
 		StringBuilder sb = new StringBuilder(go.name + " at " + go.transform.position);
-		if(IsUI(go)) sb.Append(OnScreen(go) ? ", on screen" : ", off screen");
+		sb.Append(OnScreen(go) ? ", on screen" : ", off screen");
 		foreach(Component c in go.GetComponentsInChildren<Component>())
 		{
 			if(c.gameObject != go && !(c is Text) && !(c is Image)) continue;

@@ -47,7 +47,7 @@ public class UpgradeButton : MonoBehaviour {
         }
     }
 
-    private void makeUpgrade()
+    public void makeUpgrade()
     {
         GameObject fortObject = ClientScene.FindLocalObject(currentFortNetID);
 

@@ -289,7 +289,8 @@ namespace UnityEngine.Networking
 
 		void Awake()
 		{
-			if(dontDestroyOnLoad && singleton != null && singleton != this)
+			// A manager kept from an earlier scene stays; a copy of it that a reloaded scene brings is not used.
+			if(dontDestroyOnLoad && singleton != null && singleton != this && singleton.GetType() == GetType())
 			{
 				Debug.Log("Multiple NetworkManagers detected in the scene. The duplicate NetworkManager will not be used.");
 				Destroy(gameObject);

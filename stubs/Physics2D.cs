@@ -248,9 +248,10 @@ namespace UnityEngine
 				if(body == null || body.isKinematic) continue;
 				Vector2 v = body.velocity;
 				v.y += Physics.gravity.y * body.gravityScale * dt;
+				float feet = Feet(go);
 				Vector3 p = go.transform.position;
 				go.transform.position = new Vector3(p.x + v.x * dt, p.y + v.y * dt, p.z);
-				if(v.y <= 0 && Land(go, all)) v.y = 0;
+				if(v.y <= 0 && Land(go, feet, all)) v.y = 0;
 				body.velocity = v;
 			}
 			HashSet<long> now = new HashSet<long>();
@@ -279,33 +280,40 @@ namespace UnityEngine
 			return amin.x <= bmax.x && bmin.x <= amax.x && amin.y <= bmax.y && bmin.y <= amax.y;
 		}
 
-		// The body rests on top of the highest solid collider below its feet, if it has sunk into one.
-		static bool Land(GameObject go, List<Collider2D> all)
+		// The lowest point of the body's solid colliders.
+		static float Feet(GameObject go)
 		{
-			bool landed = false;
+			float feet = float.PositiveInfinity;
 			foreach(Collider2D own in go.GetComponentsInChildren<Collider2D>())
 			{
 				if(own.isTrigger || !own.enabled) continue;
 				own.Bounds(out Vector2 min, out Vector2 max);
-				float lift = 0;
+				feet = Math.Min(feet, min.y);
+			}
+			return feet;
+		}
+
+		// A body whose feet went down through the top of a solid collider under it rests on that top.
+		static bool Land(GameObject go, float feetBefore, List<Collider2D> all)
+		{
+			float top = float.NegativeInfinity;
+			foreach(Collider2D own in go.GetComponentsInChildren<Collider2D>())
+			{
+				if(own.isTrigger || !own.enabled) continue;
+				own.Bounds(out Vector2 min, out Vector2 max);
+				float mid = (min.x + max.x) / 2;
 				foreach(Collider2D other in all)
 				{
 					if(other.isTrigger || other.transform.root == go.transform || !Collide(own.gameObject.layer, other.gameObject.layer)) continue;
 					other.Bounds(out Vector2 omin, out Vector2 omax);
-					float mid = (min.x + max.x) / 2;
 					if(mid < omin.x || mid > omax.x) continue;
-					float top = omax.y;
-					if(other is CircleCollider2D || !other.Contains(new Vector2(mid, min.y))) continue;
-					if(top - min.y > 0 && top - min.y < (max.y - min.y) + 0.5f) lift = Math.Max(lift, top - min.y);
-				}
-				if(lift > 0)
-				{
-					Vector3 p = go.transform.position;
-					go.transform.position = new Vector3(p.x, p.y + lift, p.z);
-					landed = true;
+					if(omax.y <= feetBefore + 0.05f && omax.y > min.y) top = Math.Max(top, omax.y);
 				}
 			}
-			return landed;
+			if(float.IsNegativeInfinity(top)) return false;
+			Vector3 p = go.transform.position;
+			go.transform.position = new Vector3(p.x, p.y + top - Feet(go), p.z);
+			return true;
 		}
 	}
 }

@@ -126,6 +126,7 @@ namespace UnityEngine
 			}
 			c.gameObject = this;
 			components.Add(c);
+			EngineHost.SerializedDefaults(c);
 			EngineHost.Awaken(c);
 			return c;
 		}
@@ -530,14 +531,63 @@ namespace UnityEngine
 		public void Emit(int count) { emitted += count; }
 	}
 
+	/// <summary>
+	/// Keeps its parameters, and plays the clips of the states the scene gives it (its controller):
+	/// the first state whose condition holds plays, and the clip's events are sent to the scripts on
+	/// its object as the clip passes them. Nothing is drawn.
+	/// </summary>
 	public class Animator : Behaviour
 	{
+		public class Clip
+		{
+			internal readonly Func<Animator, bool> when;
+			internal readonly float length;
+			internal readonly bool loop;
+			internal readonly List<KeyValuePair<float, string>> events = new List<KeyValuePair<float, string>>();
+
+			/// <summary>Events come in pairs: the time in the clip, then the name of the method it calls.</summary>
+			public Clip(Func<Animator, bool> when, float length, bool loop, params object[] events)
+			{
+				this.when = when;
+				this.length = length;
+				this.loop = loop;
+				for(int i = 0; i + 1 < events.Length; i += 2)
+					this.events.Add(new KeyValuePair<float, string>(Convert.ToSingle(events[i]), (string)events[i + 1]));
+			}
+		}
+
 		internal Dictionary<string, object> parameters = new Dictionary<string, object>();
+		public List<Clip> clips = new List<Clip>();
+		Clip playing;
+		float clipTime;
+
 		public float speed { get; set; } = 1f;
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public void SetInteger(string name, int value) { parameters[name] = value; }
-		// Read back by the host and the tests.
-		public object GetParameter(string name) { return parameters.TryGetValue(name, out object v) ? v : null; }
+		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
+		public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
+
+		internal void Advance(float dt)
+		{
+			Clip next = clips.Find(c => c.when(this));
+			float from = clipTime;
+			if(next != playing)
+			{
+				playing = next;
+				clipTime = from = -1e-6f;
+			}
+			if(playing == null || dt * speed <= 0) return;
+			clipTime += dt * speed;
+			while(true)
+			{
+				foreach(KeyValuePair<float, string> e in playing.events.ToArray())
+					if(e.Key > from && e.Key <= clipTime && !destroyed) EngineHost.SendAll(gameObject, e.Value);
+				if(clipTime < playing.length || playing == null) return;
+				if(!playing.loop) { clipTime = playing.length; return; }
+				clipTime -= playing.length;
+				from = -1e-6f;
+			}
+		}
 	}
 
 	public class AudioSource : Behaviour
@@ -587,7 +637,7 @@ namespace UnityEngine
 			return new Vector3(c.x + (p.x - Screen.width / 2f) * unit, c.y + (p.y - Screen.height / 2f) * unit, c.z + p.z);
 		}
 
-		internal Vector3 WorldToScreenPoint(Vector3 w)
+		public Vector3 WorldToScreenPoint(Vector3 w)
 		{
 			float unit = 2f * orthographicSize / Screen.height;
 			Vector3 c = transform.position;
@@ -783,10 +833,19 @@ namespace UnityEngine
 				}
 				PointerMessages();
 				foreach(UI.Button b in pendingClicks.ToArray())
-					if(b != null && b.gameObject.activeInHierarchy && b.enabled && b.interactable) b.onClick.Invoke();
+				{
+					if(b == null || !b.gameObject.activeInHierarchy || !b.enabled || !b.interactable) continue;
+					try { b.onClick.Invoke(); }
+					catch(Exception e)
+					{
+						Exceptions.Add(e);
+						Console.WriteLine("Exception in " + b.name + ".onClick: " + e);
+					}
+				}
 				pendingClicks.Clear();
 				RunStarts();
 				foreach(Component c in LiveComponents()) if(c.started) Send(c, "Update");
+				foreach(Component c in LiveComponents()) if(c is Animator a && !c.destroyed) a.Advance(Time.deltaTime);
 				DestroyDue();
 			}
 			finally
@@ -827,11 +886,13 @@ namespace UnityEngine
 			Frame();
 		}
 
-		/// <summary>The pointer goes over a UI element (UI positions count from the screen's centre).</summary>
+		/// <summary>The pointer goes over a UI element: on a screen-space canvas its position is in pixels, else in the world.</summary>
 		public static void PointAtUI(GameObject element)
 		{
 			Vector3 p = element.transform.position;
-			Input.mousePosition = new Vector3(Screen.width / 2f + p.x, Screen.height / 2f + p.y, 0);
+			Camera cam = Camera.main;
+			bool screenSpace = element.transform.root is RectTransform;
+			Input.mousePosition = screenSpace || cam == null ? new Vector3(p.x, p.y, 0) : cam.WorldToScreenPoint(p);
 			UI.UIHost.overUI = element;
 		}
 
@@ -1011,7 +1072,11 @@ namespace UnityEngine
 			List<GameObject> created = new List<GameObject>();
 			GameObject copy = CopyTree(source, null, map, created);
 			foreach(KeyValuePair<Object, Object> pair in map)
-				if(pair.Key is Component src && !(src is Transform)) CopyFields(src, (Component)pair.Value, map);
+				if(pair.Key is Component src && !(src is Transform))
+				{
+					CopyFields(src, (Component)pair.Value, map);
+					SerializedDefaults((Component)pair.Value);
+				}
 			copy.name = source.name + "(Clone)";
 			if(place)
 			{
@@ -1070,6 +1135,18 @@ namespace UnityEngine
 					if(!engineType && (!f.IsPublic || f.IsNotSerialized || !Serializable(f.FieldType))) continue;
 					f.SetValue(dst, CopyValue(f.GetValue(src), map));
 				}
+			}
+		}
+
+		// A script's arrays and lists that Unity serializes are never null: unset, they are empty.
+		internal static void SerializedDefaults(Component c)
+		{
+			if(c.GetType().Assembly == stubs) return;
+			foreach(FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+			{
+				if(f.IsInitOnly || f.IsNotSerialized || f.GetValue(c) != null || !Serializable(f.FieldType)) continue;
+				if(f.FieldType.IsArray) f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				else if(f.FieldType.IsGenericType) f.SetValue(c, Activator.CreateInstance(f.FieldType));
 			}
 		}
 

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>The single-player levels: the battle map with each level's own objects.</summary>
+public static partial class Scenes
+{
+	static void Levels()
+	{
+		EngineHost.RegisterScene("ASFTF_SP_WideOpen_Small", () => Skirmish(false));
+		EngineHost.RegisterScene("ASFTF_SP_WideOpen", () => Skirmish(false));
+		EngineHost.RegisterScene("ASFTF_SP_TwoHills", () => Skirmish(true));
+		EngineHost.RegisterScene("ASFTF_SP_BigHill", () => Skirmish(true));
+	}
+
+	/// <summary>A skirmish map: the player against the computer's Spawner placed in the scene.</summary>
+	static Battle Skirmish(bool lanes)
+	{
+		Battle battle = BattleMap("Main Camera", true, lanes);
+		Thing("SinglePlayerGame", 0, 0);
+		GameObject enemy = Object.Instantiate(battle.prefabs.spawner);
+		enemy.name = "EnemySpawner";
+		Spawner spawner = enemy.GetComponent<Spawner>();
+		spawner.faction = 1;
+		spawner.AI = true;
+		enemy.AddComponent<EnemySpawnerAI>().activeAI = true;
+		return battle;
+	}
+}

@@ -81,7 +81,10 @@ public static partial class Scenes
 		menu.hurlerPrefab = prefabs.hurler;
 		menu.builderPrefab = prefabs.builder;
 		menu.defenderPrefab = prefabs.defender;
-		Scenery.Tree(-9, -1);
+		Scenery.Tree(-9, 0);
+		GameObject ground = Thing("Ground", 0, -5);
+		ground.layer = LayerMask.NameToLayer("Ground");
+		ground.AddComponent<BoxCollider2D>().size = new Vector2(200, 10);
 
 		GameObject store = Thing("Store", 0, 0);
 		store.AddComponent<ASFTFInGameStore>();

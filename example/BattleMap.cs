@@ -96,7 +96,9 @@ public static partial class Scenes
 	}
 
 	// The upper lane (lane 1) is a platform above the ground, reached by ramps that only soldiers
-	// on the transition lane walk, with the path control markers of both sides at their feet.
+	// on the transition lane walk. Each side's start marker at the foot of its ramp sends its
+	// soldiers up when its path points there; at the top they take lane 1, and at the foot of the
+	// far ramp lane 0 again.
 	static void Lanes()
 	{
 		Thing("Ground3", 0, 0);
@@ -128,6 +130,12 @@ public static partial class Scenes
 			top.startMarker = false;
 			top.toLane = 1;
 			Box(end, 0.5f, 2).isTrigger = true;
+			GameObject exit = Thing("pathControlExitMarker" + f + "-0", towards * 21, 1);
+			PathControlBoundaryMarker down = exit.AddComponent<PathControlBoundaryMarker>();
+			down.faction = f;
+			down.startMarker = false;
+			down.toLane = 0;
+			Box(exit, 0.5f, 2).isTrigger = true;
 			GameObject limit = Thing("highGroundTargetMinimumLimit", -towards * 12, 4);
 			limit.tag = "highGroundTargetMinimumLimit_Faction" + f;
 		}

@@ -22,7 +22,7 @@ public static class Host
   type <name> <text>  type text into a field
   frames <n>          run n frames (50 a second)
   seconds <s>         run s seconds
-  print <name>        print a named object's text and state
+  print <name>        print a named object's text and state (name#2: the second of that name)
   list [part]         list the objects whose name holds part
   load <scene>        load a scene
   join                let a second player join the running host
@@ -80,11 +80,15 @@ public static class Host
 
 	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
+	// "name#2" is the second object of that name, as 'list' shows them.
 	static GameObject Named(string name)
 	{
-		GameObject go = GameObject.Find(name);
-		if(go == null) Console.WriteLine("There is no " + name + " to be seen.");
-		return go;
+		string[] parts = name.Split('#');
+		int wanted = parts.Length > 1 ? int.Parse(parts[1]) : 1;
+		foreach(GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+			if(go.name == parts[0] && --wanted == 0) return go;
+		Console.WriteLine("There is no " + name + " to be seen.");
+		return null;
 	}
 
 	// Where the player sees an object, in screen pixels: a screen-space UI element stands at its
@@ -166,8 +170,13 @@ public static class Host
 
 	static void List(string part)
 	{
+		Dictionary<string, int> seen = new Dictionary<string, int>();
 		foreach(GameObject go in (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
-			if(go.name.Contains(part)) Console.WriteLine("  " + go.name + " at " + go.transform.position);
+		{
+			if(!go.name.Contains(part)) continue;
+			seen[go.name] = seen.TryGetValue(go.name, out int n) ? n + 1 : 1;
+			Console.WriteLine("  " + go.name + (seen[go.name] > 1 ? "#" + seen[go.name] : "") + " at " + go.transform.position);
+		}
 	}
 
 	public static void Print(string name)

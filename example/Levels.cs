@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Networking;
 
 /// <summary>The single-player levels: the battle map with each level's own objects.</summary>
 public static partial class Scenes
@@ -13,11 +14,16 @@ public static partial class Scenes
 		EngineHost.RegisterScene("ASFTF_SP_BigHill", () => Skirmish(true));
 	}
 
-	/// <summary>A skirmish map: the player against the computer's Spawner placed in the scene.</summary>
+	/// <summary>
+	/// A skirmish map: the player against the computer's Spawner placed in the scene; the game is a
+	/// plain single-player scenario.
+	/// </summary>
 	static Battle Skirmish(bool lanes)
 	{
 		Battle battle = BattleMap("Main Camera", true, lanes);
-		Thing("SinglePlayerGame", 0, 0);
+		GameObject game = Thing("SinglePlayerGame", 0, 0);
+		game.AddComponent<NetworkIdentity>();
+		game.AddComponent<SinglePlayerScenario>().currentNetworkManager = battle.networkManager;
 		GameObject enemy = Object.Instantiate(battle.prefabs.spawner);
 		enemy.name = "EnemySpawner";
 		Spawner spawner = enemy.GetComponent<Spawner>();

@@ -86,7 +86,8 @@ public class Prefabs
 		Sprite("scarf", torso, 0, 0.4f, "FactionColour2");
 		Child("gloveF", torso, 0.5f, 0.3f);
 		Child("breath", torso, 0.3f, 0.6f);
-		Child(typeof(T) == typeof(Builder) ? "shovelContact" : "bootContact", go, 0.7f, 0.3f);
+		// The contact points stand level with the fort blocks' depth (forts are placed at z -10).
+		Child(typeof(T) == typeof(Builder) ? "shovelContact" : "bootContact", go, 0.7f, 0.3f).transform.localPosition = new Vector3(0.7f, 0.3f, -11);
 		Child("groundCheck_fg", go, 0.3f, 0);
 		Child("groundCheck_bg", go, -0.3f, 0);
 		Child("Hotspot", go, 0, 0.33f);
@@ -128,7 +129,9 @@ public class Prefabs
 		promotionIndicator.AddComponent<Animator>().clips.Add(new Animator.Clip(a => true, 2f, false, 0f, "playSoundClick", 1.5f, "clear"));
 
 		snowball = EngineHost.Prefab("Snowball");
-		snowball.AddComponent<Rigidbody2D>().isKinematic = true;
+		Rigidbody2D body = snowball.AddComponent<Rigidbody2D>();
+		body.isKinematic = true;
+		body.mass = 0.1f;
 		CircleCollider2D ball = snowball.AddComponent<CircleCollider2D>();
 		ball.radius = 0.15f;
 		ball.isTrigger = true;
@@ -177,7 +180,8 @@ public class Prefabs
 		fortSlot.AddComponent<SnowFortSlot>();
 
 		fort = EngineHost.Prefab("SnowFort");
-		Box(fort, 4f, 1.5f, 0, 0.6f, true);
+		// The pointer is over the fort, or the snowman, anywhere around it, its buttons included.
+		Box(fort, 8f, 5f, 0, 1f, true).gameObject.layer = LayerMask.NameToLayer("UI");
 		fort.AddComponent<NetworkIdentity>();
 		SnowFort sf = fort.AddComponent<SnowFort>();
 		sf.level = 1;
@@ -190,7 +194,7 @@ public class Prefabs
 		Child("Cloth", sf.flag, 0, 0.3f).AddComponent<Animator>();
 
 		snowman = EngineHost.Prefab("Snowman");
-		Box(snowman, 1.2f, 2f, 0, 1f, true);
+		Box(snowman, 2f, 5f, 0, 1.5f, true).gameObject.layer = LayerMask.NameToLayer("UI");
 		snowman.AddComponent<NetworkIdentity>();
 		snowman.AddComponent<Snowman>().SnowblockPrefab = snowBlock;
 		Child("Blocks", snowman, 0, 0);

@@ -586,7 +586,7 @@ public class Soldier : NetworkBehaviour
 				{
 					foreach (Spawner spawner in spawners)
 					{
-						spawner.spawnedSnowForts.Remove(null);
+						foreach(Object gone in spawner.spawnedSnowForts) if(gone == null) { spawner.spawnedSnowForts.Remove(gone); break; }
 	
 						if(spawner.faction != faction)
 						{

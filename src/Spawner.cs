@@ -438,9 +438,9 @@ public class Spawner : NetworkBehaviour {
 		}
 
 		// remove destroyed objects from the collections
-		spawnedSoldiers.Remove(null);
-		spawnedSnowForts.Remove(null);
-		spawnedSnowmen.Remove(null);
+		foreach(UnityEngine.Object gone in spawnedSoldiers) if(gone == null) { spawnedSoldiers.Remove(gone); break; }
+		foreach(UnityEngine.Object gone in spawnedSnowForts) if(gone == null) { spawnedSnowForts.Remove(gone); break; }
+		foreach(UnityEngine.Object gone in spawnedSnowmen) if(gone == null) { spawnedSnowmen.Remove(gone); break; }
 
 		this.gameObject.transform.position = currentPosition;
 		
@@ -1121,7 +1121,7 @@ public class Spawner : NetworkBehaviour {
 				Soldier s = soldierGO.GetComponent<Soldier>();
 				credits -= flashFreezeCost;
 				currentEnergy -= flashFreezeEnergyCost;
-				s.flashFreeze = true;
+				s.onFlashFreezeChanged(true);
 			}
 		}
 	}

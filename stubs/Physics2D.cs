@@ -293,6 +293,9 @@ namespace UnityEngine
 			return feet;
 		}
 
+		// A walking body goes up steps this high, as up a slope.
+		const float StepHeight = 0.15f;
+
 		// A body whose feet went down through the top of a solid collider under it rests on that top.
 		static bool Land(GameObject go, float feetBefore, List<Collider2D> all)
 		{
@@ -307,7 +310,7 @@ namespace UnityEngine
 					if(other.isTrigger || other.transform.root == go.transform || !Collide(own.gameObject.layer, other.gameObject.layer)) continue;
 					other.Bounds(out Vector2 omin, out Vector2 omax);
 					if(mid < omin.x || mid > omax.x) continue;
-					if(omax.y <= feetBefore + 0.05f && omax.y > min.y) top = Math.Max(top, omax.y);
+					if(omax.y <= feetBefore + StepHeight && omax.y > min.y) top = Math.Max(top, omax.y);
 				}
 			}
 			if(float.IsNegativeInfinity(top)) return false;

@@ -700,8 +700,8 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
 		static string pendingLevel;
 		static bool inFrame;
-		static Collider2D pointerOver;
-		static Collider2D pointerPressed;
+		static List<GameObject> pointerOver = new List<GameObject>();
+		static GameObject pointerPressed;
 		static readonly List<UI.Button> pendingClicks = new List<UI.Button>();
 		static readonly Dictionary<string, MethodInfo> messages = new Dictionary<string, MethodInfo>();
 
@@ -734,7 +734,8 @@ namespace UnityEngine
 			pendingLevel = null;
 			pendingAwakes = null;
 			inFrame = false;
-			pointerOver = pointerPressed = null;
+			pointerOver = new List<GameObject>();
+			pointerPressed = null;
 			Exceptions.Clear();
 			PlayerPrefs.values.Clear();
 			Time.time = Time.deltaTime = Time.timeSinceLevelLoad = 0;
@@ -911,32 +912,36 @@ namespace UnityEngine
 			Frame();
 		}
 
+		// Every object whose collider is under the pointer is over it (OnMouseOver, then OnMouseExit
+		// when it leaves); the nearest to the camera takes the press (OnMouseDown, OnMouseUp).
 		static void PointerMessages()
 		{
 			Camera cam = Camera.main;
-			Collider2D over = null;
+			List<GameObject> over = new List<GameObject>();
+			GameObject nearest = null;
 			if(cam != null)
 			{
 				Vector3 w = cam.ScreenToWorldPoint(Input.mousePosition);
 				foreach(Collider2D c in Physics2D.At(new Vector2(w.x, w.y), ~0, true))
-					if(over == null || c.transform.position.z < over.transform.position.z) over = c;
-			}
-			if(pointerOver != null && pointerOver != over) SendAll(pointerOver.gameObject, "OnMouseExit");
-			pointerOver = over;
-			if(over != null)
-			{
-				SendAll(over.gameObject, "OnMouseOver");
-				if(Input.buttonDown)
 				{
-					pointerPressed = over;
-					SendAll(over.gameObject, "OnMouseDown");
+					if(!over.Contains(c.gameObject)) over.Add(c.gameObject);
+					if(nearest == null || c.transform.position.z < nearest.transform.position.z) nearest = c.gameObject;
 				}
+			}
+			foreach(GameObject go in pointerOver)
+				if(go != null && !over.Contains(go)) SendAll(go, "OnMouseExit");
+			pointerOver = over;
+			foreach(GameObject go in over) SendAll(go, "OnMouseOver");
+			if(nearest != null && Input.buttonDown)
+			{
+				pointerPressed = nearest;
+				SendAll(nearest, "OnMouseDown");
 			}
 			if(!Input.buttonHeld && pointerPressed != null)
 			{
-				Collider2D pressed = pointerPressed;
+				GameObject pressed = pointerPressed;
 				pointerPressed = null;
-				if(pressed != null) SendAll(pressed.gameObject, "OnMouseUp");
+				if(pressed != null) SendAll(pressed, "OnMouseUp");
 			}
 		}
 

@@ -349,7 +349,7 @@ public class Spawner : NetworkBehaviour {
 		if(FindObjectOfType<SinglePlayerScenario>() == null && GameObject.Find("SinglePlayerGame") == null && txt_victory.GetComponent<Text>().enabled == false) {
 			PlayerPrefs.SetInt("MultiPlayerGameCount", PlayerPrefs.GetInt("MultiPlayerGameCount") + 1);
 			if(faction == winningFaction) {
-				PlayerPrefs.SetInt("MultiPlayerGameWins", PlayerPrefs.GetInt("MultiPlayerGameWins") + 1);
+				if(isLocalPlayer) PlayerPrefs.SetInt("MultiPlayerGameWins", PlayerPrefs.GetInt("MultiPlayerGameWins") + 1);
 
 				if(faction == 0) {
 					txt_victory.GetComponent<Text>().text = "Red Victory!!!";

@@ -44,3 +44,47 @@ public class NetworkTests
 		}
 	}
 }
+
+public class MatchTests
+{
+	[Fact]
+	public void HostTakesTheOtherSidesFortsAndTheResultIsKept()
+	{
+		using(Play play = new Play())
+		{
+			play.Do("click btn_StartHost", "seconds 1", "join", "seconds 3");
+			Spawner local = Play.Side(true), other = Play.Side(false);
+			Assert.Equal(0, local.faction);
+			Assert.Equal(1, other.faction);
+			Assert.Single(other.spawnedSnowForts.ToArray());
+			Assert.NotNull(local.txt_TT);
+
+			play.Hold(local, () => Play.Find("txt_Victory").GetComponent<UnityEngine.UI.Text>().enabled, 200);
+			Assert.Equal("Red Victory!!!", Play.Text("txt_Victory"));
+			Assert.Empty(other.spawnedSnowForts);
+			Assert.Equal("Red Victory!!!", PlayerPrefs.GetString("LastMPResult"));
+
+			play.Do("seconds 1", "click btn_VictoryMenu", "click btn_LeaveGame");
+			Assert.Equal("1 Multiplayer Game Played", Play.Text("txt_Stats_MultiPlayer"));
+			Assert.Equal("1 Multiplayer Game Won", Play.Text("txt_Stats_MultiPlayerWon"));
+		}
+	}
+
+	[Fact]
+	public void SurrenderInALobbyMatchEndsItForTheOtherSide()
+	{
+		using(Play play = new Play())
+		{
+			play.Do("click btn_Multiplayer", "click btn_LobbyHost", "seconds 1", "join", "seconds 3");
+			Spawner local = Play.Side(true);
+			play.Do("click btn_Hurler", "seconds 2", "click btn_Menu", "click btn_Surrender", "seconds 2");
+			Assert.Equal("Blue Victory!!!", Play.Text("txt_Victory"));
+			Assert.Empty(local.spawnedSnowForts);
+
+			play.Do("click btn_MainMenu");
+			Assert.Equal("Main", EngineHost.CurrentScene);
+			Assert.Equal("1 Multiplayer Game Played", Play.Text("txt_Stats_MultiPlayer"));
+			Assert.Equal("0 Multiplayer Games Won", Play.Text("txt_Stats_MultiPlayerWon"));
+		}
+	}
+}

@@ -141,14 +141,13 @@ public static partial class Scenes
 		}
 	}
 
-	static void HudButton<T>(string name, Transform hud, float x, Action<T> setup = null) where T : MonoBehaviour
+	static void HudButton<T>(string name, Transform hud, float x, Action<T> setup = null) where T : ButtonSpawn
 	{
 		Button b = Press(name, hud, x, -100, null);
 		Picture("Image", b.transform);
 		T script = b.gameObject.AddComponent<T>();
 		if(setup != null) setup(script);
-		// The scene's pointer enter and exit of the button.
-		Host.Hover(b.gameObject, () => typeof(T).GetMethod("buttonOver").Invoke(script, null), () => typeof(T).GetMethod("buttonOut").Invoke(script, null));
+		Host.Hover(b.gameObject, script.buttonOver, script.buttonOut);
 	}
 
 	static void Hud(Battle battle, bool lanes)

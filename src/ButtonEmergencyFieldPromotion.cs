@@ -1,67 +1,29 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
-/// HUD button that has the local player's Spawner promote the selected soldier. The scene
-/// wires buttonOver/buttonOut to the button's pointer enter/exit, which show its energy cost
-/// (times the soldier's level).
+/// HUD button that has the local player's Spawner promote the selected soldier in the field. The
+/// scene wires buttonOver/buttonOut to the button's pointer enter/exit, which show its energy cost
+/// on the energy bar.
 /// </summary>
-public class ButtonEmergencyFieldPromotion : MonoBehaviour {
-	// on screen height of the HUD buttons
-	private float onScreenY = 10f;
-	private bool animatingToPosition = false;
-	private float animatingToPositionStartTime;
-
-	// Use this for initialization
-	void Start () {
-		GetComponent<Button>().onClick.AddListener(emergencyFieldPromotion);
-	}
-	
-	// Update is called once per frame
-	void Update () {
-		if(animatingToPosition) {
-			// Reaches the on screen height 2 seconds after the start time.
-			float t = (Time.time - animatingToPositionStartTime) / 2.0f;
-			transform.position = Vector3.Lerp(transform.position, new Vector3(transform.position.x, onScreenY, transform.position.z), t);
-			if(t >= 1) {
-				animatingToPosition = false;
-			}
-		}
-	}
-
-	public void moveToPosition(float startTime) {
-		animatingToPositionStartTime = startTime;
-		animatingToPosition = true;
-	}
-
-	private void emergencyFieldPromotion() {
+public class ButtonEmergencyFieldPromotion : ButtonSpawn {
+	protected override void click() {
 		Spawner spawner = localSpawner();
 		if(spawner != null && spawner.currentSelection != null && spawner.currentSelection.GetComponent<Soldier>() != null) {
 			spawner.Cmd_EmergencyFieldPromotion(spawner.currentSelection.GetComponent<Soldier>().netId);
 		}
 	}
 
-	public void buttonOver() {
+	public override void buttonOver() {
 		Spawner spawner = localSpawner();
 		if(spawner != null && spawner.currentSelection != null && spawner.currentSelection.GetComponent<Soldier>() != null) {
 			spawner.currentEnergyCost = spawner.emergencyPromotionEnergyCost * spawner.currentSelection.GetComponent<Soldier>().level;
 		}
 	}
 
-	public void buttonOut() {
+	public override void buttonOut() {
 		Spawner spawner = localSpawner();
 		if(spawner != null) {
 			spawner.currentEnergyCost = -1;
 		}
-	}
-
-	private Spawner localSpawner() {
-		Spawner[] spawners = FindObjectsOfType(typeof(Spawner)) as Spawner[];
-		foreach(Spawner s in spawners) {
-			if(s.isLocalPlayer) {
-				return s;
-			}
-		}
-		return null;
 	}
 }

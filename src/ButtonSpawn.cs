@@ -3,7 +3,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// HUD button that has the local player's Spawner recruit a soldier or start placing a snowfort
-/// or snowman. The scene wires buttonOver/buttonOut to the button's pointer enter/exit.
+/// or snowman. The scene wires buttonOver/buttonOut to the button's pointer enter/exit. The
+/// ability buttons are HUD buttons of the same kind with their own click and hover.
 /// </summary>
 public class ButtonSpawn : MonoBehaviour {
 	// 0 hurler, 1 builder, 2 defender, 3 catapult, 4 snowfort, 5 snowman
@@ -16,7 +17,7 @@ public class ButtonSpawn : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		GetComponent<Button>().onClick.AddListener(spawn);
+		GetComponent<Button>().onClick.AddListener(click);
 	}
 	
 	// Update is called once per frame
@@ -40,7 +41,7 @@ public class ButtonSpawn : MonoBehaviour {
 		GetComponent<Button>().interactable = false;
 	}
 
-	private void spawn() {
+	protected virtual void click() {
 		Spawner spawner = localSpawner();
 		if(spawner != null) {
 			if(spawnType <= 3) {
@@ -53,7 +54,7 @@ public class ButtonSpawn : MonoBehaviour {
 		}
 	}
 
-	public void buttonOver() {
+	public virtual void buttonOver() {
 		Spawner spawner = localSpawner();
 		if(PlayerPrefs.GetInt("showToolTips") == 1 && spawner != null) {
 			Text txt_tt = GameObject.Find("txt_TT").GetComponent<Text>();
@@ -66,12 +67,12 @@ public class ButtonSpawn : MonoBehaviour {
 		}
 	}
 
-	public void buttonOut() {
+	public virtual void buttonOut() {
 		Text txt_tt = GameObject.Find("txt_TT").GetComponent<Text>();
 		txt_tt.text = string.Empty;
 	}
 
-	private Spawner localSpawner() {
+	protected Spawner localSpawner() {
 		Spawner[] spawners = FindObjectsOfType(typeof(Spawner)) as Spawner[];
 		foreach(Spawner s in spawners) {
 			if(s.isLocalPlayer) {

@@ -200,7 +200,8 @@ public class Prefabs
 		Child("Blocks", snowman, 0, 0);
 
 		sled = EngineHost.Prefab("Sled");
-		sled.AddComponent<Rigidbody2D>();
+		// Its velocity is set level every step: a strong gravity keeps it on the ground down a slope.
+		sled.AddComponent<Rigidbody2D>().gravityScale = 20;
 		Box(sled, 2f, 0.5f, 0, 0.25f);
 		sled.AddComponent<SpriteRenderer>();
 		sled.AddComponent<NetworkIdentity>();

@@ -114,7 +114,7 @@ public class Sled : NetworkBehaviour {
 		}
 	}
 
-	// an enemy fort on this lane less than 5 units ahead
+	// an enemy fort on this lane less than 1 unit ahead
 	private bool enemyFortAhead(int direction)
 	{
 		foreach(SnowFort fort in enemySpawner.spawnedSnowForts)
@@ -122,7 +122,7 @@ public class Sled : NetworkBehaviour {
 			if(fort != null && fort.faction != faction && Mathf.Abs(fort.currentLane - currentLane) < 1)
 			{
 				float distance = (fort.transform.position.x - transform.position.x) * direction;
-				if(distance > 0 && distance < 5)
+				if(distance > 0 && distance < 1)
 				{
 					return true;
 				}

@@ -9,17 +9,21 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 
+	// What a scene's builder wires stands for the inspector's (persistent) listeners: as in Unity,
+	// they run first and RemoveAllListeners leaves them.
 	public abstract class UnityEventBase
 	{
 		internal readonly List<UnityAction> listeners = new List<UnityAction>();
+		internal readonly List<UnityAction> persistent = new List<UnityAction>();
 		public void RemoveAllListeners() { listeners.Clear(); }
 	}
 
 	public class UnityEvent : UnityEventBase
 	{
-		public void AddListener(UnityAction call) { listeners.Add(call); }
+		public void AddListener(UnityAction call) { (EngineHost.Building ? persistent : listeners).Add(call); }
 		public void Invoke()
 		{
+			foreach(UnityAction call in persistent.ToArray()) call();
 			foreach(UnityAction call in listeners.ToArray()) call();
 		}
 	}

@@ -713,6 +713,8 @@ namespace UnityEngine
 		/// <summary>Exceptions thrown by the scripts' messages, logged and kept as Unity's console would.</summary>
 		public static List<Exception> Exceptions = new List<Exception>();
 		public static string CurrentScene { get; private set; }
+		/// <summary>True while a scene's builder runs (its objects wait for Awake).</summary>
+		internal static bool Building { get { return pendingAwakes != null; } }
 
 		public static void RegisterScene(string name, Action build)
 		{

@@ -190,10 +190,12 @@ public static partial class Scenes
 			}
 		}
 
-		// The in-game menu: its button turns the indicator; the submenu waits off screen.
+		// The in-game menu: its button turns the indicator; the submenu waits off screen. The leave
+		// button stands beside it.
 		GameObject menuGO = Ui("InGameMenu", hud, 0, 0);
 		InGameMenu menu = battle.menu = menuGO.AddComponent<InGameMenu>();
 		Button open = Press("btn_Menu", hud, 1240, 690, menu.ToggleMenu);
+		Press("btn_LeaveGame", hud, 1180, 690, null);
 		menu.menuIndicator = Picture("MenuIndicator", open.transform);
 		menu.background = Picture("MenuBackground", hud, 640, 360);
 		menu.background.enabled = false;
@@ -211,7 +213,6 @@ public static partial class Scenes
 		menu.btn_ToggleTooltipsText = Label("Text", menu.btn_ToggleTooltips.transform, 0, 0, "Tooltips");
 		menu.btn_ToggleTooltipsIcon = Picture("Icon", menu.btn_ToggleTooltips.transform);
 		menu.musicAudioSource = menuGO.AddComponent<AudioSource>();
-		Press("btn_LeaveGame", sub, 640, 260, null);
 		Press("btn_MainMenu", sub, 640, 180, menu.networkMainMenu);
 		Press("btn_VictoryMenu", hud, 640, -1000, menu.ToggleMenu);
 	}

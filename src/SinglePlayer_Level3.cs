@@ -490,7 +490,6 @@ public class SinglePlayer_Level3 : SinglePlayerScenario
 
     public void MainMenu()
     {
-        Time.timeScale = 1;
         // Client and host are stopped and the transport shut down and started again before loading
         // "Main", so the menu starts with a fresh network layer.
         currentNetworkManager.StopClient();

@@ -479,7 +479,6 @@ public class SinglePlayer_Level4 : SinglePlayerScenario{
 	/// </summary>
 	public void MainMenu()
 	{
-		Time.timeScale = 1;
 		// Stops the client and the host, then restarts the transport layer before loading the menu
 		// scene, so a later game starts on a freshly initialised transport.
 		currentNetworkManager.StopClient ();

@@ -30,7 +30,7 @@ public class BattleTests
 			Assert.Equal(enemy.faction, fort.faction);
 			Assert.Contains(fort, enemy.spawnedSnowForts.ToArray());
 
-			play.Do("click btn_LeaveGame");
+			play.Do("click btn_Menu", "click btn_LeaveGame");
 			Assert.Equal("Main", EngineHost.CurrentScene);
 		}
 	}

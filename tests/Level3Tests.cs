@@ -28,7 +28,7 @@ public class Level3Tests
 			Assert.Empty(Play.Side(false).spawnedSnowForts);
 			Assert.Empty(EngineHost.Exceptions);
 
-			play.Do("click btn_Menu", "click btn_LeaveGame", "seconds 1");
+			play.Do("click btn_LeaveGame", "seconds 1");
 			Assert.Equal("Main", EngineHost.CurrentScene);
 			Assert.True(Play.Find("btn_Level3").transform.FindChild("Image").FindChild("Completed").GetComponent<Image>().enabled);
 		}

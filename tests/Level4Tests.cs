@@ -34,7 +34,7 @@ public class Level4Tests
 			Assert.Equal(1, PlayerPrefs.GetInt("SinglePlayerGameWins"));
 			Assert.Empty(EngineHost.Exceptions);
 
-			play.Do("click btn_Menu", "click btn_LeaveGame", "seconds 1");
+			play.Do("click btn_LeaveGame", "seconds 1");
 			Assert.Equal("Main", EngineHost.CurrentScene);
 			Assert.True(Play.Find("btn_Level4").transform.FindChild("Image").FindChild("Completed").GetComponent<Image>().enabled);
 		}

@@ -20,7 +20,7 @@ public class NetworkTests
 			Assert.Equal(2, Spawners().Length);
 			Assert.Single(Spawners(), s => !s.isLocalPlayer);
 
-			play.Do("click btn_Menu", "click btn_LeaveGame");
+			play.Do("click btn_LeaveGame");
 			Assert.Equal("Main", EngineHost.CurrentScene);
 			Assert.False(NetworkServer.active);
 

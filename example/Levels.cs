@@ -6,8 +6,10 @@ public static partial class Scenes
 {
 	static void Levels()
 	{
-		foreach(string level in new[] { "ASFTF_SP_Level1", "ASFTF_SP_Level2", "ASFTF_SP_Level3", "ASFTF_SP_Level4", "ASFTF_SP_WideOpen_Endless_Blue", "ASFTF_SP_WideOpen_CrushTheFort" })
+		foreach(string level in new[] { "ASFTF_SP_Level3", "ASFTF_SP_Level4", "ASFTF_SP_WideOpen_Endless_Blue", "ASFTF_SP_WideOpen_CrushTheFort" })
 			EngineHost.RegisterScene(level, () => BattleMap("Main Camera", true, false));
+		EngineHost.RegisterScene("ASFTF_SP_Level1", Level1);
+		EngineHost.RegisterScene("ASFTF_SP_Level2", Level2);
 		EngineHost.RegisterScene("ASFTF_SP_WideOpen_Small", () => Skirmish(false));
 		EngineHost.RegisterScene("ASFTF_SP_WideOpen", () => Skirmish(false));
 		EngineHost.RegisterScene("ASFTF_SP_TwoHills", () => Skirmish(true));

@@ -885,6 +885,7 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 	
 	public void MainMenu()
 	{
+		Time.timeScale = 1;
 		// The client and host are stopped and the transport is restarted before loading the menu,
 		// so a later session starts on a fresh network layer.
 		currentNetworkManager.StopClient();

@@ -426,7 +426,7 @@ public class SinglePlayer_Level2 : SinglePlayerScenario {
     /// new session does not start on the old transport state.
     /// </summary>
     public void MainMenu() {
-
+        Time.timeScale = 1;
         currentNetworkManager.StopClient();
         currentNetworkManager.StopHost();
         NetworkTransport.Shutdown();

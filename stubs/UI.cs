@@ -1,7 +1,8 @@
 // Stand-in for Unity's UI, events and event system (UnityEngine.UI, UnityEngine.Events,
-// UnityEngine.EventSystems, UnityEngine.SceneManagement), written for this project: the UI
-// components keep their values, a Button runs its listeners when the host clicks it, and the event
-// system knows whether the pointer is over a UI element.
+// UnityEngine.EventSystems, UnityEngine.SceneManagement, and the editor's UnityEditor.Events for
+// the scene's own wiring), written for this project: the UI components keep their values, a Button
+// runs its listeners when the host clicks it, and the event system knows whether the pointer is
+// over a UI element.
 using System;
 using System.Collections.Generic;
 
@@ -9,8 +10,11 @@ namespace UnityEngine.Events
 {
 	public delegate void UnityAction();
 
+	// The persistent listeners are the scene's wiring (the inspector's); RemoveAllListeners only
+	// takes away those added from scripts, and the persistent ones are called first.
 	public abstract class UnityEventBase
 	{
+		internal readonly List<UnityAction> persistent = new List<UnityAction>();
 		internal readonly List<UnityAction> listeners = new List<UnityAction>();
 		public void RemoveAllListeners() { listeners.Clear(); }
 	}
@@ -20,8 +24,18 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call) { listeners.Add(call); }
 		public void Invoke()
 		{
+			foreach(UnityAction call in persistent.ToArray()) call();
 			foreach(UnityAction call in listeners.ToArray()) call();
 		}
+	}
+}
+
+namespace UnityEditor.Events
+{
+	/// <summary>The editor's way to wire an event in the scene, as the inspector does.</summary>
+	public static class UnityEventTools
+	{
+		public static void AddPersistentListener(UnityEngine.Events.UnityEvent unityEvent, UnityEngine.Events.UnityAction call) { unityEvent.persistent.Add(call); }
 	}
 }
 

@@ -534,7 +534,8 @@ namespace UnityEngine
 	/// <summary>
 	/// Keeps its parameters, and plays the clips of the states the scene gives it (its controller):
 	/// the first state whose condition holds plays, and the clip's events are sent to the scripts on
-	/// its object as the clip passes them. Nothing is drawn.
+	/// its object as the clip passes them. A state left through a transition with exit time
+	/// (hasExitTime) first plays its pass to the end, unless a state before it takes over. Nothing is drawn.
 	/// </summary>
 	public class Animator : Behaviour
 	{
@@ -544,6 +545,7 @@ namespace UnityEngine
 			internal readonly float length;
 			internal readonly bool loop;
 			internal readonly List<KeyValuePair<float, string>> events = new List<KeyValuePair<float, string>>();
+			public bool hasExitTime;
 
 			/// <summary>Events come in pairs: the time in the clip, then the name of the method it calls.</summary>
 			public Clip(Func<Animator, bool> when, float length, bool loop, params object[] events)
@@ -570,6 +572,7 @@ namespace UnityEngine
 		internal void Advance(float dt)
 		{
 			Clip next = clips.Find(c => c.when(this));
+			if(playing != null && playing.hasExitTime && next != playing && clipTime < playing.length && (next == null || clips.IndexOf(next) > clips.IndexOf(playing))) next = playing;
 			float from = clipTime;
 			if(next != playing)
 			{
@@ -583,7 +586,7 @@ namespace UnityEngine
 				foreach(KeyValuePair<float, string> e in playing.events.ToArray())
 					if(e.Key > from && e.Key <= clipTime && !destroyed) EngineHost.SendAll(gameObject, e.Value);
 				if(clipTime < playing.length || playing == null) return;
-				if(!playing.loop) { clipTime = playing.length; return; }
+				if(!playing.loop || playing.hasExitTime && !playing.when(this)) { clipTime = playing.length; return; }
 				clipTime -= playing.length;
 				from = -1e-6f;
 			}

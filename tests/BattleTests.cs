@@ -256,7 +256,8 @@ public class AbilityTests
 	[Fact]
 	public void MedicWalksOutAndHealsAHurtSoldier()
 	{
-		using(Play play = new Play())
+		// A game whose hurt soldier lives until the medic comes.
+		using(Play play = new Play(4))
 		{
 			play.Skirmish("btn_WideOpen");
 			Spawner local = Play.Side(true);

@@ -155,7 +155,7 @@ public static partial class Scenes
 		Transform hud = battle.hud = Ui("Canvas", null).transform;
 		Picture("HUDBackground", hud, 640, 40).tag = "FactionColour";
 		Label("txt_Credits", hud, 80, 690);
-		Label("txt_SoldierCount", hud, 80, 660);
+		Label("txt_SoldierCount", hud, 80, 660).gameObject.AddComponent<Outline>();
 		Label("txt_TT", hud, 640, 150);
 		Label("txt_Victory", hud, 640, 420).enabled = false;
 		GameObject.Find("txt_Victory").AddComponent<Outline>();
@@ -214,7 +214,8 @@ public static partial class Scenes
 		menu.btn_ToggleTooltipsIcon = Picture("Icon", menu.btn_ToggleTooltips.transform);
 		menu.musicAudioSource = menuGO.AddComponent<AudioSource>();
 		Press("btn_MainMenu", sub, 640, 180, menu.networkMainMenu);
-		Press("btn_VictoryMenu", hud, 640, -1000, menu.ToggleMenu);
+		// Shown on a result: it goes back to the menu as the leave button does.
+		Press("btn_VictoryMenu", hud, 640, -1000, () => GameObject.Find("btn_LeaveGame").GetComponent<Button>().onClick.Invoke());
 	}
 
 	// World-space buttons: the fort's interface and the soldier's upgrades, hidden behind the camera (z -1000) until used.

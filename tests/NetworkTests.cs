@@ -64,7 +64,7 @@ public class MatchTests
 			Assert.Empty(other.spawnedSnowForts);
 			Assert.Equal("Red Victory!!!", PlayerPrefs.GetString("LastMPResult"));
 
-			play.Do("seconds 1", "click btn_VictoryMenu", "click btn_LeaveGame");
+			play.Do("seconds 1", "click btn_VictoryMenu");
 			Assert.Equal("1 Multiplayer Game Played", Play.Text("txt_Stats_MultiPlayer"));
 			Assert.Equal("1 Multiplayer Game Won", Play.Text("txt_Stats_MultiPlayerWon"));
 		}

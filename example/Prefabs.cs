@@ -57,7 +57,8 @@ public class Prefabs
 		anim.clips.Add(new Animator.Clip(a => a.GetInteger("dieing") > 0, 1f, false, 0.9f, "finalizeDeath"));
 		anim.clips.Add(new Animator.Clip(a => a.GetBool("ridingSled"), 1f, true));
 		anim.clips.Add(new Animator.Clip(a => a.GetBool("attacking"), 1f, true, 0.5f, "attack"));
-		anim.clips.Add(new Animator.Clip(a => a.GetBool("loading"), 1.2f, true, 0.05f, "setLoadingStarted", 0.6f, "loadAmmo", 1.1f, "setLoadingFinished"));
+		// Loading is left at the end of its clip, once the throw is ready (setLoadingFinished).
+		anim.clips.Add(new Animator.Clip(a => a.GetBool("loading"), 1.2f, true, 0.05f, "setLoadingStarted", 0.6f, "loadAmmo", 1.1f, "setLoadingFinished") { hasExitTime = true });
 		anim.clips.Add(new Animator.Clip(a => a.GetBool("building"), 1f, true, 0.5f, "buildSnowBlock", 0.5f, "playSoundShovel"));
 		anim.clips.Add(new Animator.Clip(a => a.GetBool("destroying"), 1f, true, 0.5f, "destroySnowBlocks"));
 		anim.clips.Add(new Animator.Clip(a => a.GetBool("walking"), 1f, true, 0.25f, "playSoundFootstep"));

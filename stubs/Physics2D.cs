@@ -173,7 +173,7 @@ namespace UnityEngine
 			List<Collider2D> list = new List<Collider2D>();
 			foreach(GameObject go in EngineHost.sceneObjects)
 			{
-				if(!go.activeInHierarchy || (mask & (1 << go.layer)) == 0) continue;
+				if((mask & (1 << go.layer)) == 0 || !go.activeInHierarchy) continue;
 				foreach(Component c in go.components)
 					if(c is Collider2D col && col.enabled && (triggers || !col.isTrigger)) list.Add(col);
 			}
@@ -238,9 +238,14 @@ namespace UnityEngine
 		}
 
 		// One fixed step: bodies move, land on what they fall onto, and triggers that begin to touch are told.
+		// The colliders' bounds are taken once, and again for what moves.
 		internal static void Step(float dt)
 		{
 			List<Collider2D> all = Colliders(~0, true);
+			Transform[] roots = new Transform[all.Count];
+			Vector2[] mins = new Vector2[all.Count], maxs = new Vector2[all.Count];
+			for(int k = 0; k < all.Count; k++) roots[k] = all[k].transform.root;
+			TakeBounds(all, mins, maxs, null, roots);
 			foreach(GameObject go in EngineHost.sceneObjects.ToArray())
 			{
 				if(!go.activeInHierarchy) continue;
@@ -251,33 +256,37 @@ namespace UnityEngine
 				float feet = Feet(go);
 				Vector3 p = go.transform.position;
 				go.transform.position = new Vector3(p.x + v.x * dt, p.y + v.y * dt, p.z);
-				if(v.y <= 0 && Land(go, feet, all)) v.y = 0;
+				if(v.y <= 0 && Land(go, feet, all, roots, mins, maxs)) v.y = 0;
 				body.velocity = v;
+				TakeBounds(all, mins, maxs, go.transform.root, roots);
 			}
 			HashSet<long> now = new HashSet<long>();
 			for(int i = 0; i < all.Count; i++)
 			{
 				for(int j = i + 1; j < all.Count; j++)
 				{
+					if(mins[i].x > maxs[j].x || mins[j].x > maxs[i].x || mins[i].y > maxs[j].y || mins[j].y > maxs[i].y) continue;
 					Collider2D a = all[i], b = all[j];
-					if(!(a.isTrigger || b.isTrigger) || a.transform.root == b.transform.root || !Collide(a.gameObject.layer, b.gameObject.layer)) continue;
-					if(a.transform.root.GetComponent<Rigidbody2D>() == null && b.transform.root.GetComponent<Rigidbody2D>() == null) continue;
-					if(!Overlap(a, b)) continue;
+					if(!(a.isTrigger || b.isTrigger) || roots[i] == roots[j] || !Collide(a.gameObject.layer, b.gameObject.layer)) continue;
+					if(roots[i].GetComponent<Rigidbody2D>() == null && roots[j].GetComponent<Rigidbody2D>() == null) continue;
 					long key = ((long)a.GetHashCode() << 32) ^ (uint)b.GetHashCode();
 					now.Add(key);
 					if(touching.Contains(key)) continue;
 					EngineHost.SendAll(a.gameObject, "OnTriggerEnter2D", b);
 					EngineHost.SendAll(b.gameObject, "OnTriggerEnter2D", a);
+					// the scripts told may have moved things
+					for(int k = 0; k < all.Count; k++) roots[k] = all[k].transform.root;
+					TakeBounds(all, mins, maxs, null, roots);
 				}
 			}
 			touching = now;
 		}
 
-		static bool Overlap(Collider2D a, Collider2D b)
+		// The bounds of all the colliders, or of those under one root.
+		static void TakeBounds(List<Collider2D> all, Vector2[] mins, Vector2[] maxs, Transform root, Transform[] roots)
 		{
-			a.Bounds(out Vector2 amin, out Vector2 amax);
-			b.Bounds(out Vector2 bmin, out Vector2 bmax);
-			return amin.x <= bmax.x && bmin.x <= amax.x && amin.y <= bmax.y && bmin.y <= amax.y;
+			for(int k = 0; k < all.Count; k++)
+				if(root == null || roots[k] == root) all[k].Bounds(out mins[k], out maxs[k]);
 		}
 
 		// The lowest point of the body's solid colliders.
@@ -297,7 +306,7 @@ namespace UnityEngine
 		const float StepHeight = 0.15f;
 
 		// A body whose feet went down through the top of a solid collider under it rests on that top.
-		static bool Land(GameObject go, float feetBefore, List<Collider2D> all)
+		static bool Land(GameObject go, float feetBefore, List<Collider2D> all, Transform[] roots, Vector2[] mins, Vector2[] maxs)
 		{
 			float top = float.NegativeInfinity;
 			foreach(Collider2D own in go.GetComponentsInChildren<Collider2D>())
@@ -305,10 +314,11 @@ namespace UnityEngine
 				if(own.isTrigger || !own.enabled) continue;
 				own.Bounds(out Vector2 min, out Vector2 max);
 				float mid = (min.x + max.x) / 2;
-				foreach(Collider2D other in all)
+				for(int k = 0; k < all.Count; k++)
 				{
-					if(other.isTrigger || other.transform.root == go.transform || !Collide(own.gameObject.layer, other.gameObject.layer)) continue;
-					other.Bounds(out Vector2 omin, out Vector2 omax);
+					Collider2D other = all[k];
+					if(other.isTrigger || roots[k] == go.transform || !Collide(own.gameObject.layer, other.gameObject.layer)) continue;
+					Vector2 omin = mins[k], omax = maxs[k];
 					if(mid < omin.x || mid > omax.x) continue;
 					if(omax.y <= feetBefore + StepHeight && omax.y > min.y) top = Math.Max(top, omax.y);
 				}

@@ -544,6 +544,8 @@ namespace UnityEngine
 			internal readonly float length;
 			internal readonly bool loop;
 			internal readonly List<KeyValuePair<float, string>> events = new List<KeyValuePair<float, string>>();
+			/// <summary>The state is left through a transition with exit time: its clip plays to its end first.</summary>
+			public bool hasExitTime;
 
 			/// <summary>Events come in pairs: the time in the clip, then the name of the method it calls.</summary>
 			public Clip(Func<Animator, bool> when, float length, bool loop, params object[] events)
@@ -570,6 +572,8 @@ namespace UnityEngine
 		internal void Advance(float dt)
 		{
 			Clip next = clips.Find(c => c.when(this));
+			bool leaving = next != playing && playing != null && playing.hasExitTime && clipTime < playing.length;
+			if(leaving) next = playing;
 			float from = clipTime;
 			if(next != playing)
 			{
@@ -583,7 +587,7 @@ namespace UnityEngine
 				foreach(KeyValuePair<float, string> e in playing.events.ToArray())
 					if(e.Key > from && e.Key <= clipTime && !destroyed) EngineHost.SendAll(gameObject, e.Value);
 				if(clipTime < playing.length || playing == null) return;
-				if(!playing.loop) { clipTime = playing.length; return; }
+				if(!playing.loop || leaving) { clipTime = playing.length; return; }
 				clipTime -= playing.length;
 				from = -1e-6f;
 			}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -267,13 +268,31 @@ public class AbilityTests
 				play.Do("seconds 1");
 				hurt = Damaged(local);
 			}
-			int health = hurt.health;
 			float energy = local.currentEnergy;
 			play.Do("click btn_RequestMedic");
 			Assert.Equal(energy - 80, local.currentEnergy, 0);
-			for(int i = 0; i < 40 && hurt != null && hurt.health <= health; i++) play.Do("seconds 1");
-			Assert.True(hurt.health > health);
+			// The medic heals the hurt soldiers it reaches; one that falls first gives way to the next.
+			Dictionary<Soldier, int> lowest = new Dictionary<Soldier, int>();
+			bool healed = false;
+			for(int i = 0; i < 60 && !healed; i++)
+			{
+				play.Hold(local, () => false, 1);
+				foreach(Soldier s in local.spawnedSoldiers)
+				{
+					if(s == null || s.health <= 0) continue;
+					healed |= lowest.ContainsKey(s) && s.health > lowest[s];
+					lowest[s] = lowest.ContainsKey(s) ? System.Math.Min(lowest[s], s.health) : s.health;
+				}
+			}
+			Assert.True(healed);
 		}
+	}
+
+	static Soldier Fighting(Spawner side)
+	{
+		foreach(Soldier s in side.spawnedSoldiers)
+			if(s != null && s.health > 0 && (s.attacking || s.loading)) return s;
+		return null;
 	}
 
 	static Soldier Select(Play play, Spawner local)
@@ -303,9 +322,11 @@ public class AbilityTests
 			play.Do("click btn_UpgradeSnowballs");
 			Assert.Equal(2, soldier.level);
 
-			play.Hold(local, () => local.currentEnergy >= 51, 100);
-			soldier = Select(play, local);
-			play.Do("frames 4", "click btn_FlashFreeze");
+			// Flash freeze on a soldier that has an enemy in range.
+			play.Hold(local, () => local.currentEnergy >= 51 && Fighting(local) != null, 200);
+			soldier = Fighting(local);
+			play.ScrollTo(soldier.transform.position.x);
+			play.Do("click " + Play.NameOf(soldier.gameObject), "frames 4", "click btn_FlashFreeze");
 			Assert.True(soldier.flashFreeze);
 			Assert.True(soldier.ammunition.flashFreeze);
 			bool frozen = false;

@@ -184,6 +184,7 @@ public class SinglePlayerEndlessWavesScenario : SinglePlayerScenario {
 		if(!ex){
 			Social.ReportScore (Mathf.RoundToInt(survivalTime), leaderBoard, (bool success) =>{
 				ex = true;
+				gameOver = true;
 				PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
 				GameObject vic = GameObject.Find("txt_Victory");
 				vic.GetComponent<Text>().text = "Blue Victory";

@@ -9,6 +9,7 @@ public static partial class Scenes
 		foreach(string level in new[] { "ASFTF_SP_Level1", "ASFTF_SP_Level2", "ASFTF_SP_Level3", "ASFTF_SP_Level4" })
 			EngineHost.RegisterScene(level, () => BattleMap("Main Camera", true, false));
 		EngineHost.RegisterScene("ASFTF_SP_WideOpen_Endless_Blue", () => EndlessWaves());
+		EngineHost.RegisterScene("ASFTF_SP_WideOpen_CrushTheFort", () => CrushTheFort());
 		EngineHost.RegisterScene("ASFTF_SP_WideOpen_Small", () => Skirmish(false));
 		EngineHost.RegisterScene("ASFTF_SP_WideOpen", () => Skirmish(false));
 		EngineHost.RegisterScene("ASFTF_SP_TwoHills", () => Skirmish(true));

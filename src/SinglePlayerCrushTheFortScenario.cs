@@ -209,6 +209,7 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 		sp.currentSelection = sf;
 		sp.placing = true;
 		snowFort.currentPosition = new Vector3(24, .5f, -10);
+		sf.transform.position = snowFort.currentPosition;
 		sp.placeFort(true);
 	}
 	/// <summary>
@@ -222,6 +223,7 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 		sp.currentSelection = snow1;
 		sp.placing = true;
 		snowman.currentPosition = new Vector3(32, sp.transform.position.y, -10);
+		snow1.transform.position = snowman.currentPosition;
 		sp.placeSnowman(true);
 		//2
 		snow1 = (GameObject)Instantiate (sp.snowmanPrefab, new Vector3(0, 0, 0), new Quaternion(00, 0, 00, 00));
@@ -230,6 +232,7 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 		sp.currentSelection = snow1;
 		sp.placing = true;
 		snowman.currentPosition = new Vector3(36, sp.transform.position.y, -10);
+		snow1.transform.position = snowman.currentPosition;
 		sp.placeSnowman(true);
 		//3
 		snow1 = (GameObject)Instantiate (sp.snowmanPrefab, new Vector3(0, 0, 0), new Quaternion(00, 0, 00, 00));
@@ -238,6 +241,7 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 		sp.currentSelection = snow1;
 		sp.placing = true;
 		snowman.currentPosition = new Vector3(40, sp.transform.position.y, -10);
+		snow1.transform.position = snowman.currentPosition;
 		sp.placeSnowman(true);
 		//4
 		snow1 = (GameObject)Instantiate (sp.snowmanPrefab, new Vector3(0, 0, 0), new Quaternion(00, 0, 00, 00));
@@ -246,6 +250,7 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 		sp.currentSelection = snow1;
 		sp.placing = true;
 		snowman.currentPosition = new Vector3(19, -.4f, -10);
+		snow1.transform.position = snowman.currentPosition;
 		sp.placeSnowman(true);
 	}
 

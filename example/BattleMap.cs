@@ -52,13 +52,13 @@ public static partial class Scenes
 		ground.tag = "Ground";
 		ground.layer = LayerMask.NameToLayer("Ground");
 		ground.AddComponent<SpriteRenderer>();
-		Box(ground, 200, 10);
+		Prefabs.Box(ground, 200, 10);
 		foreach(float x in new[] { -45f, 45f })
 		{
 			GameObject zone = Thing("NoConstructionZone", x, -0.25f);
 			zone.tag = "NoConstructionZone";
 			zone.AddComponent<SpriteRenderer>();
-			Box(zone, 18, 0.5f).isTrigger = true;
+			Prefabs.Box(zone, 18, 0.5f).isTrigger = true;
 		}
 		Scenery.Tree(-20, 0);
 		Scenery.Tree(22, 0);
@@ -88,13 +88,6 @@ public static partial class Scenes
 		return battle;
 	}
 
-	static BoxCollider2D Box(GameObject go, float w, float h)
-	{
-		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-		box.size = new Vector2(w, h);
-		return box;
-	}
-
 	// The upper lane (lane 1) is a platform above the ground, reached by ramps that only soldiers
 	// on the transition lane walk. Each side's start marker at the foot of its ramp sends its
 	// soldiers up when its path points there; at the top they take lane 1, and at the foot of the
@@ -105,7 +98,7 @@ public static partial class Scenes
 		GameObject upper = Thing("GroundLevel2", 0, 3.9f);
 		upper.tag = "Ground";
 		upper.layer = LayerMask.NameToLayer("Ground_Level2");
-		Box(upper, 24, 0.2f);
+		Prefabs.Box(upper, 24, 0.2f);
 		for(int side = -1; side <= 1; side += 2)
 		{
 			// 40 steps of 0.1 rising 4 units over 8.
@@ -114,7 +107,7 @@ public static partial class Scenes
 				GameObject step = Thing("Ramp", side * (12 + 8 - i * 0.2f) - 0.1f * side, i * 0.1f + 0.05f);
 				step.tag = "Ground";
 				step.layer = LayerMask.NameToLayer("Ground_Tran");
-				Box(step, 0.2f, 0.1f);
+				Prefabs.Box(step, 0.2f, 0.1f);
 			}
 		}
 		for(int f = 0; f < 2; f++)
@@ -123,19 +116,19 @@ public static partial class Scenes
 			GameObject start = Thing("pathControlStartMarker" + f + "-0", -towards * 21, 1);
 			PathControlBoundaryMarker marker = start.AddComponent<PathControlBoundaryMarker>();
 			marker.faction = f;
-			Box(start, 0.5f, 2).isTrigger = true;
+			Prefabs.Box(start, 0.5f, 2).isTrigger = true;
 			GameObject end = Thing("pathControlEndMarker" + f + "-0", -towards * 11, 5);
 			PathControlBoundaryMarker top = end.AddComponent<PathControlBoundaryMarker>();
 			top.faction = f;
 			top.startMarker = false;
 			top.toLane = 1;
-			Box(end, 0.5f, 2).isTrigger = true;
+			Prefabs.Box(end, 0.5f, 2).isTrigger = true;
 			GameObject exit = Thing("pathControlExitMarker" + f + "-0", towards * 21, 1);
 			PathControlBoundaryMarker down = exit.AddComponent<PathControlBoundaryMarker>();
 			down.faction = f;
 			down.startMarker = false;
 			down.toLane = 0;
-			Box(exit, 0.5f, 2).isTrigger = true;
+			Prefabs.Box(exit, 0.5f, 2).isTrigger = true;
 			GameObject limit = Thing("highGroundTargetMinimumLimit", -towards * 12, 4);
 			limit.tag = "highGroundTargetMinimumLimit_Faction" + f;
 		}
@@ -234,7 +227,7 @@ public static partial class Scenes
 			GameObject slot = Thing("btn_Slot" + i, 0, 0);
 			slot.transform.position = new Vector3(0, 0, -1000);
 			slot.layer = LayerMask.NameToLayer("UI");
-			Box(slot, 0.8f, 0.6f);
+			Prefabs.Box(slot, 0.8f, 0.6f);
 			SnowFortSlotButton s = slot.AddComponent<SnowFortSlotButton>();
 			s.buttonAudio = slot.AddComponent<AudioSource>();
 			s.soundClicks = Prefabs.Sounds(1);

@@ -14,9 +14,7 @@ public class Prefabs
 
 	static GameObject Child(string name, GameObject parent, float x, float y, string tag = null)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		go.transform.localPosition = new Vector3(x, y, 0);
+		GameObject go = Scenes.Thing(name, x, y, parent.transform);
 		if(tag != null) go.tag = tag;
 		return go;
 	}
@@ -26,7 +24,7 @@ public class Prefabs
 		return Child(name, parent, x, y, tag).AddComponent<SpriteRenderer>();
 	}
 
-	static BoxCollider2D Box(GameObject go, float w, float h, float x = 0, float y = 0, bool trigger = false)
+	public static BoxCollider2D Box(GameObject go, float w, float h, float x = 0, float y = 0, bool trigger = false)
 	{
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
 		box.size = new Vector2(w, h);

@@ -84,7 +84,7 @@ public static partial class Scenes
 		Scenery.Tree(-9, 0);
 		GameObject ground = Thing("Ground", 0, -5);
 		ground.layer = LayerMask.NameToLayer("Ground");
-		ground.AddComponent<BoxCollider2D>().size = new Vector2(200, 10);
+		Prefabs.Box(ground, 200, 10);
 
 		GameObject store = Thing("Store", 0, 0);
 		store.AddComponent<ASFTFInGameStore>();

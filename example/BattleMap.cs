@@ -150,7 +150,7 @@ public static partial class Scenes
 		Label("txt_Credits", hud, 80, 690);
 		Label("txt_SoldierCount", hud, 80, 660).gameObject.AddComponent<Outline>();
 		Label("txt_TT", hud, 640, 150);
-		Label("txt_Victory", hud, 640, 420).enabled = false;
+		Label("txt_Victory", hud, 640, 420, "Red Victory!").enabled = false;
 		GameObject.Find("txt_Victory").AddComponent<Outline>();
 
 		string[] soldiers = { "btn_Hurler", "btn_Builder", "btn_Defender", "btn_Catapult", "btn_Snowfort", "btn_Snowman" };
@@ -206,7 +206,9 @@ public static partial class Scenes
 		menu.btn_ToggleTooltipsText = Label("Text", menu.btn_ToggleTooltips.transform, 0, 0, "Tooltips");
 		menu.btn_ToggleTooltipsIcon = Picture("Icon", menu.btn_ToggleTooltips.transform);
 		menu.musicAudioSource = menuGO.AddComponent<AudioSource>();
-		Press("btn_MainMenu", sub, 640, 180, menu.networkMainMenu);
+		// It stops the LobbyManager, so it stands only where the lobby plays the match.
+		if(UnityEngine.Object.FindObjectOfType<UnityStandardAssets.Network.LobbyManager>() != null)
+			Press("btn_MainMenu", sub, 640, 180, menu.networkMainMenu);
 		// Shown on a result: it goes back to the menu as the leave button does.
 		Press("btn_VictoryMenu", hud, 640, -1000, () => GameObject.Find("btn_LeaveGame").GetComponent<Button>().onClick.Invoke());
 	}

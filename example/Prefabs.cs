@@ -199,7 +199,8 @@ public class Prefabs
 		Child("Blocks", snowman, 0, 0);
 
 		sled = EngineHost.Prefab("Sled");
-		// Its velocity is set level every step: a strong gravity keeps it on the ground down a slope.
+		// The sled's and the medic's velocity is set level every step: a strong gravity keeps them on
+		// the ground down a slope.
 		sled.AddComponent<Rigidbody2D>().gravityScale = 20;
 		Box(sled, 2f, 0.5f, 0, 0.25f);
 		sled.AddComponent<SpriteRenderer>();
@@ -207,7 +208,7 @@ public class Prefabs
 		sled.AddComponent<Sled>();
 
 		medic = EngineHost.Prefab("Medic");
-		medic.AddComponent<Rigidbody2D>();
+		medic.AddComponent<Rigidbody2D>().gravityScale = 20;
 		Box(medic, 0.8f, 1.2f, 0, 0.6f);
 		Sprite("Dog", medic, 0, 0.6f);
 		medic.AddComponent<NetworkIdentity>();

@@ -18,6 +18,7 @@ public class Sled : NetworkBehaviour {
 
 	private List<Soldier> riders = new List<Soldier>();
 	private bool delivered;
+	private SnowFort fortAhead;
 
 	private float speed = 4.0f;
 	private int maxRiders = 3;
@@ -114,7 +115,8 @@ public class Sled : NetworkBehaviour {
 		}
 	}
 
-	// an enemy fort on this lane less than 1 unit ahead
+	// the first enemy fort on this lane that comes within 3 units ahead (the riders take a fort
+	// within 2 units, so it leaves the enemy's list), until the sled is less than 1 unit before it
 	private bool enemyFortAhead(int direction)
 	{
 		foreach(SnowFort fort in enemySpawner.spawnedSnowForts)
@@ -122,13 +124,13 @@ public class Sled : NetworkBehaviour {
 			if(fort != null && fort.faction != faction && Mathf.Abs(fort.currentLane - currentLane) < 1)
 			{
 				float distance = (fort.transform.position.x - transform.position.x) * direction;
-				if(distance > 0 && distance < 1)
+				if(fortAhead == null && distance > 0 && distance < 3)
 				{
-					return true;
+					fortAhead = fort;
 				}
 			}
 		}
-		return false;
+		return fortAhead != null && (fortAhead.transform.position.x - transform.position.x) * direction < 1;
 	}
 
 	private void dropRiders()

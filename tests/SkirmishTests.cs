@@ -21,6 +21,7 @@ public class SkirmishTests
 				play.Hold(local, Over, 1);
 			}
 			Assert.Empty(enemy.spawnedSnowForts);
+			Assert.Equal("Red Victory!", Play.Text("txt_Victory"));
 			Assert.Equal(1, PlayerPrefs.GetInt("SinglePlayerGameWins"));
 			play.Do("seconds 1", "click btn_LeaveGame");
 			Assert.Equal("1 Single Player Game Won", Play.Text("txt_Stats_SinglePlayerWon"));

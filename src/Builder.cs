@@ -115,10 +115,10 @@ public class Builder : Soldier  {
 
 					} else if (currentLane > 0) {
 
-						// Lanes above 0 check only the back point, first against Ground_Level2 and
-						// then against Ground_Tran, so standing on a transition ramp also counts
-						// as grounded.
-						falling = (Physics2D.OverlapCircle (groundCheck_bg.position, .5f, 1 << LayerMask.NameToLayer ("Ground_Level2")) == false);
+						// Lanes above 0 check the front and then the back point, first against
+						// Ground_Level2 and then against Ground_Tran, so standing on a transition
+						// ramp also counts as grounded.
+						falling = (Physics2D.OverlapCircle (groundCheck_fg.position, .5f, 1 << LayerMask.NameToLayer ("Ground_Level2")) == false);
 
 						if (falling) {
 							falling = (Physics2D.OverlapCircle (groundCheck_bg.position, .5f, 1 << LayerMask.NameToLayer ("Ground_Level2")) == false);
@@ -128,7 +128,7 @@ public class Builder : Soldier  {
 						// check transition lane
 
 						if (falling) {
-							falling = (Physics2D.OverlapCircle (groundCheck_bg.position, .5f, 1 << LayerMask.NameToLayer ("Ground_Tran")) == false);
+							falling = (Physics2D.OverlapCircle (groundCheck_fg.position, .5f, 1 << LayerMask.NameToLayer ("Ground_Tran")) == false);
 						}
 	
 						if (falling) {

@@ -293,10 +293,9 @@ public class Catapult : Soldier
                          // 20 with the catapult 3 units above the enemy gives 17.
                          float distanceAdjustedForHeight = distanceToTarget - ( this.transform.position.y - enemy.transform.position.y );
 
-                         // Only the sign of x is read from this vector, for the facing test below.
-                         // The division by the adjusted distance means the sign is taken after
-                         // that adjustment.
-                         Vector3 adjustedVector = directionVector / distanceAdjustedForHeight;
+                         // Only the sign of x is read from this vector, for the facing test below,
+                         // so it is taken before the height adjustment.
+                         Vector3 adjustedVector = directionVector.normalized;
 
                          // Holding position gives the full 1.1 × throwingPower range, and walking
                          // halves it. Example: throwingPower 36 gives 39.6 when holding and 19.8
@@ -386,7 +385,7 @@ public class Catapult : Soldier
 
                          float distanceAdjustedForHeight = distanceToTarget - ( this.transform.position.y - enemy.transform.position.y );
 
-                         Vector3 adjustedVector = directionVector / distanceAdjustedForHeight;
+                         Vector3 adjustedVector = directionVector.normalized;
 
                          float throwMaxRange = this.throwingPower * 1.1f;
                                     
@@ -579,8 +578,8 @@ public class Catapult : Soldier
                     foreach ( SnowFort fort in spawner.spawnedSnowForts )
                     {
                         // Only built forts are candidates, so forts still under construction are
-                        // never aimed at.
-                        if ( fort.faction != this.faction && Mathf.Abs(fort.currentLane - this.currentLane) < 1 && fort.built )
+                        // never aimed at. A destroyed fort may stay in the list for a frame.
+                        if ( fort != null && fort.faction != this.faction && Mathf.Abs(fort.currentLane - this.currentLane) < 1 && fort.built )
                         {
                             forts.Add(fort.gameObject);
                         }

@@ -31,9 +31,8 @@ public class CatapultMovementButton : MonoBehaviour {
 					}
 				}
 			}
-			// This runs on every frame until binding succeeds, so the sign of the x scale keeps
-			// flipping while faction 1 waits for spawners.
-			if(faction == 1){
+			// Faction 1's button is mirrored once, on the frame that binding succeeds.
+			if(faction == 1 && setupComplete){
 				transform.localScale = new Vector3(transform.localScale.x * -1,transform.localScale.y,transform.localScale.z);
 			}
 		}

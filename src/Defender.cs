@@ -91,12 +91,12 @@ public class Defender : Soldier {
 					}else if(currentLane > 0){
 						// Above lane 0 the defender counts as standing on either the upper ground
 						// layer or the transition layer.
-						falling = !Physics2D.OverlapCircle(groundCheck_bg.position,0.5f,1 << LayerMask.NameToLayer("Ground_Level2"));
+						falling = !Physics2D.OverlapCircle(groundCheck_fg.position,0.5f,1 << LayerMask.NameToLayer("Ground_Level2"));
 						if(falling){
 							falling = !Physics2D.OverlapCircle(groundCheck_bg.position,0.5f,1 << LayerMask.NameToLayer("Ground_Level2"));
 						}
 						if(falling){
-							falling = !Physics2D.OverlapCircle(groundCheck_bg.position,0.5f,1 << LayerMask.NameToLayer("Ground_Tran"));
+							falling = !Physics2D.OverlapCircle(groundCheck_fg.position,0.5f,1 << LayerMask.NameToLayer("Ground_Tran"));
 						}
 						if(falling){
 							falling = !Physics2D.OverlapCircle(groundCheck_bg.position,0.5f,1 << LayerMask.NameToLayer("Ground_Tran"));
@@ -223,7 +223,7 @@ public class Defender : Soldier {
 											// Height counts toward range: a target 2 units lower
 											// gets 2 units taken off its measured distance.
 											distance = distance - (transform.position.y - so.transform.position.y);
-								 		dir = dir / distance; 
+								 		dir = dir.normalized; 
 								 		float power = throwingPower*1.2f;
 								 		if(inSlot){
 								 			power = throwingPower * 1.25f;

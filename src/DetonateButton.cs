@@ -19,10 +19,10 @@ public class DetonateButton : MonoBehaviour {
 	
 	}
 	public void showToolTip(){
-		// The lookup works only on clients that have spawned that object, and the code has no null
-		// check.
+		// The lookup works only on clients that have spawned that object; no tooltip shows
+		// without it.
 		GameObject theKaboomThing = ClientScene.FindLocalObject(currentNetID);
-		if(PlayerPrefs.GetInt("showToolTips") == 1){
+		if(theKaboomThing != null && PlayerPrefs.GetInt("showToolTips") == 1){
 			if(theKaboomThing.GetComponent<SnowFort>() != null){
 				Text txt_tt = GameObject.Find("txt_TT").GetComponent<Text>();
 				txt_tt.text = "Detonate the snowfort for 300 taking out all nearby enemies. The bigger the snowfort the bigger the boom.";

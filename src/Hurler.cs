@@ -90,14 +90,14 @@ public class Hurler : Soldier {
                             falling = (Physics2D.OverlapCircle(groundCheck_bg.position, 0.4f, 1 << LayerMask.NameToLayer("Ground")) ? false : true);
                         }
                     } else if(currentLane > 0) {
-                        // Lanes above 0 test only the background point, first against
-                        // "Ground_Level2" and then against "Ground_Tran".
-                        falling = (Physics2D.OverlapCircle(groundCheck_bg.position, 0.5f, 1 << LayerMask.NameToLayer("Ground_Level2")) ? false : true);
+                        // Lanes above 0 test the foreground and then the background point, first
+                        // against "Ground_Level2" and then against "Ground_Tran".
+                        falling = (Physics2D.OverlapCircle(groundCheck_fg.position, 0.5f, 1 << LayerMask.NameToLayer("Ground_Level2")) ? false : true);
                         if(falling) {
                             falling = (Physics2D.OverlapCircle(groundCheck_bg.position, 0.5f, 1 << LayerMask.NameToLayer("Ground_Level2")) ? false : true);
                         }
                         if(falling) {
-                            falling = (Physics2D.OverlapCircle(groundCheck_bg.position, 0.5f, 1 << LayerMask.NameToLayer("Ground_Tran")) ? false : true);
+                            falling = (Physics2D.OverlapCircle(groundCheck_fg.position, 0.5f, 1 << LayerMask.NameToLayer("Ground_Tran")) ? false : true);
                         }
                         if(falling) {
                             falling = (Physics2D.OverlapCircle(groundCheck_bg.position, 0.5f, 1 << LayerMask.NameToLayer("Ground_Tran")) ? false : true);
@@ -239,9 +239,9 @@ public class Hurler : Soldier {
                             // away horizontally and 2 units lower gives an effective distance of
                             // 10.
                             distance = distance - (transform.position.y - soldier.transform.position.y);
-                            // If the adjusted distance comes out zero the division yields infinity
-                            // or NaN in x, and the facing test below then fails for that enemy.
-                            direction = direction / distance;
+                            // The facing test below reads the sign of x from the horizontal
+                            // direction, whatever the height adjustment.
+                            direction = direction.normalized;
                             // The reach limit is throwingPower times 1.1, or times 1.25 from a
                             // fort slot. With throwingPower at 15 that is 16.5 in the open or
                             // 18.75 in a slot.

@@ -34,11 +34,11 @@ public class PathControlBoundaryMarker : MonoBehaviour {
 					// Units already on the marker's direction are left alone.
 					if(tempLane != currentDirection) {
 												
-						// A whole-number lane becomes half its distance to the direction. Lane 0
-						// with direction 1 gives 0.5, and lane 2 with direction 0 gives 1. A
-						// fractional lane is resent unchanged.
+						// A whole-number lane becomes the midpoint between it and the direction.
+						// Lane 0 with direction 1 gives 0.5, and lane 2 with direction 1 gives
+						// 1.5. A fractional lane is resent unchanged.
 						if(tempLane % 1 == 0) {
-							tempLane = (Mathf.Abs(currentDirection - tempLane) / 2);
+							tempLane = (currentDirection + tempLane) / 2;
 						}
 						
 						foreach(Spawner currentPlayerSpawner in spawnerArray) {
@@ -74,7 +74,7 @@ public class PathControlBoundaryMarker : MonoBehaviour {
 					if(tempLane != currentDirection) {
 												
 						if(tempLane % 1 == 0) {
-							tempLane = (Mathf.Abs(currentDirection - tempLane) / 2);
+							tempLane = (currentDirection + tempLane) / 2;
 						}
 						
 						foreach(Spawner currentPlayerSpawner in spawnerArray) {
@@ -109,7 +109,7 @@ public class PathControlBoundaryMarker : MonoBehaviour {
 					if(tempLane != currentDirection) {
 												
 						if(tempLane % 1 == 0) {
-							tempLane = (Mathf.Abs(currentDirection - tempLane) / 2);
+							tempLane = (currentDirection + tempLane) / 2;
 						}
 						
 						foreach(Spawner currentPlayerSpawner in spawnerArray) {

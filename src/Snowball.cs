@@ -361,12 +361,11 @@ public class Snowball : NetworkBehaviour {
 									snowBurst.startSpeed = 1.5f;
 
 									// blocks starts as three nulls and only a fort or snowman root
-									// replaces it, so a hit block with neither root reaches this
-									// loop with null entries.
+									// replaces it, so null entries are passed over.
 									foreach (SnowBlock oblock in blocks)
 									{
 										//Damage the blocks within range of the hit block
-										if (Vector3.Distance(block.transform.position, oblock.transform.position) < 2.5f)
+										if (oblock != null && Vector3.Distance(block.transform.position, oblock.transform.position) < 2.5f)
 										{
 											if (oblock.built)
 											{

@@ -260,7 +260,7 @@ public class Soldier : NetworkBehaviour
 						if (readyForPromotion())
 						{
 							rankRenderer.enabled = true;
-							rankRenderer.color = new Color(0, 0, 0, 200);
+							rankRenderer.color = new Color(0, 0, 0, 0.8f);
 							
 							if (level == 1)
 							{
@@ -545,7 +545,7 @@ public class Soldier : NetworkBehaviour
 				}
 				if (barrierBlock == false)
 				{
-					barrierBlock = Physics2D.Linecast (BC1_Pos, blockCheck2.position, 1 << LayerMask.NameToLayer (mask));
+					barrierBlock = Physics2D.Linecast (BC2_Pos, blockCheck2.position, 1 << LayerMask.NameToLayer (mask));
 				}
 				if (barrierBlock == false)
 				{
@@ -566,7 +566,7 @@ public class Soldier : NetworkBehaviour
 				}
 				if (barrierBlock == false)
 				{
-					barrierBlock = Physics2D.Linecast (BC1_Pos, blockCheck2.position, 1 << LayerMask.NameToLayer (mask));
+					barrierBlock = Physics2D.Linecast (BC2_Pos, blockCheck2.position, 1 << LayerMask.NameToLayer (mask));
 				}
 				if (barrierBlock == false)
 				{
@@ -1269,6 +1269,7 @@ public class Soldier : NetworkBehaviour
 
 						if(ammunition != null)
 						{
+							ammunition.lane = currentLane;
 							if(faction == 0)
 							{
 								ammunition.gameObject.layer = LayerMask.NameToLayer("Faction0Snowballs_Level2");
@@ -1289,6 +1290,7 @@ public class Soldier : NetworkBehaviour
 						
 						if(ammunition != null)
 						{
+							ammunition.lane = currentLane;
 							if(faction == 0)
 							{
 								ammunition.gameObject.layer = LayerMask.NameToLayer("Faction0Snowballs_Tran");

@@ -122,6 +122,7 @@ public class Spawner : NetworkBehaviour {
 	public bool AI = false;
 	public bool surrendered = false;
 	[SyncVar] public bool winner = false;
+	private bool winLossSent = false;
 	private Spawner otherSpawner;
 	
 	public GameObject[] snowExplosionPrefab;
@@ -465,7 +466,8 @@ public class Spawner : NetworkBehaviour {
 				otherSpawner.winner = false;
 			}
 			
-			if(winner) {
+			if(winner && !winLossSent) {
+				winLossSent = true;
 				Rpc_ShowWinLossMessage(faction);
 				Rpc_SetWinOrLoss(faction);
 				Rpc_HideGUI();
@@ -484,15 +486,15 @@ public class Spawner : NetworkBehaviour {
 				if(placing) {
 					// set all buttons false
 					btn_Builder.disableButton();
-					btn_Catapult.disableButton();
+					if(btn_Catapult != null) btn_Catapult.disableButton();
 					btn_Defender.disableButton();
 					btn_Hurler.disableButton();
 					
 					if(currentSelection.GetComponent<SnowFort>()) {
-						btn_Snowman.disableButton();
+						if(btn_Snowman != null) btn_Snowman.disableButton();
 					}
 					else if(currentSelection.GetComponent<Snowman>()) {
-						btn_Snowfort.disableButton();
+						if(btn_Snowfort != null) btn_Snowfort.disableButton();
 					}
 				}
 				else {
@@ -516,7 +518,7 @@ public class Spawner : NetworkBehaviour {
 					}
 				}
 				
-				if(btn_EmergencyFieldPromotion != null) ((Button)btn_EmergencyFieldPromotion.GetComponent<Button>()).interactable = (globalReady && showBtnEmergencyFieldPromotion && flashFreezeReady);
+				if(btn_EmergencyFieldPromotion != null) ((Button)btn_EmergencyFieldPromotion.GetComponent<Button>()).interactable = (globalReady && showBtnEmergencyFieldPromotion && emergencyPromotionReady);
 			}
 		}
 
@@ -639,7 +641,7 @@ public class Spawner : NetworkBehaviour {
 						if(currentEnergyCost > currentEnergy) {
 							img.color = new Color(0, 0, 0, 1);
 						} else {
-							img.color = new Color(135, 255, 255, 255);
+							img.color = new Color32(135, 255, 255, 255);
 						}
 					}
 				}
@@ -829,8 +831,12 @@ public class Spawner : NetworkBehaviour {
 
 	[Command]
 	public void Cmd_PlaceFort(Vector3 position, float lane, bool instantBuild, int level) {
-		if(credits >= 250) {
+		// The server checks the request itself: a new fort starts at the prefab's level at most,
+		// and one that is not built at once stands only where a preview may be placed.
+		if(credits >= 250 && level <= fortPrefab.GetComponent<SnowFort>().level) {
 			GameObject fortGO = (GameObject) Instantiate(fortPrefab, position, new Quaternion(0, 0, 0, 0));
+			fortGO.GetComponent<SnowFort>().currentLane = lane;
+			if(!instantBuild && !fortGO.GetComponent<SnowFort>().checkIfValidBuildPosition()) { DestroyImmediate(fortGO); return; }
 			NetworkServer.Spawn(fortGO);
 			fortGO.GetComponent<SnowFort>().currentPosition = position;
 			fortGO.GetComponent<SnowFort>().placed = true;
@@ -900,6 +906,9 @@ public class Spawner : NetworkBehaviour {
 		if(credits >= 250) {
 			GameObject snowmanGO;
 			snowmanGO = (GameObject) Instantiate(snowmanPrefab, position, new Quaternion(0, 0, 0, 0));
+			// The server checks the place itself, as for a fort.
+			snowmanGO.GetComponent<Snowman>().currentLane = lane;
+			if(!instantBuild && !snowmanGO.GetComponent<Snowman>().checkIfValidBuildPosition()) { DestroyImmediate(snowmanGO); return; }
 			NetworkServer.Spawn(snowmanGO);
 			snowmanGO.GetComponent<Snowman>().currentPosition = position;
 			snowmanGO.GetComponent<Snowman>().placed = true;
@@ -970,6 +979,7 @@ public class Spawner : NetworkBehaviour {
 	[Command]
 	public void Cmd_DetonateStructure(NetworkInstanceId id) {
 		GameObject structureGO = ClientScene.FindLocalObject(id);
+		if(structureGO == null) return;
 		if(structureGO.GetComponent<SnowFort>() != null) {
 			detonateSnowFort(structureGO);
 		} else if(structureGO.GetComponent<Snowman>() != null) {

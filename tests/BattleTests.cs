@@ -166,6 +166,33 @@ public class CombatTests
 	}
 }
 
+public class RangeTests
+{
+	[Fact]
+	public void SoldiersSeeEnemiesAheadOfThemAndNotBehindWhateverTheHeight()
+	{
+		using(Play play = new Play())
+		{
+			play.Skirmish("btn_WideOpen");
+			Spawner local = Play.Side(true), enemy = Play.Side(false);
+			play.Do("click btn_Catapult", "seconds 1.2", "click btn_Hurler");
+			for(int i = 0; i < 60 && local.credits < 150; i++) play.Do("seconds 1");
+			play.Do("click btn_Defender", "frames 1");
+			Assert.Equal(3, local.spawnedSoldiers.Count);
+			for(int i = 0; i < 60 && enemy.spawnedSoldiers.Count == 0; i++) play.Do("seconds 1");
+			Transform target = ((Soldier)enemy.spawnedSoldiers[0]).transform;
+			// Each of them 3 units higher than the enemy on its lane, 2 before it and then 2 past it.
+			foreach(Soldier s in local.spawnedSoldiers)
+			{
+				s.transform.position = target.position + new Vector3(-2, 3, 0);
+				Assert.True(s.checkForEnemyInRange(), s.name);
+				s.transform.position = target.position + new Vector3(2, 3, 0);
+				Assert.False(s.checkForEnemyInRange(), s.name);
+			}
+		}
+	}
+}
+
 public class EconomyAndCameraTests
 {
 	[Fact]

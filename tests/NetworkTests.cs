@@ -52,7 +52,8 @@ public class MatchTests
 	{
 		using(Play play = new Play())
 		{
-			play.Do("click btn_StartHost", "seconds 1", "join", "seconds 3");
+			Social.SignInForTest("Snow General");
+			play.Do("click btn_GooglePlayLogin", "click btn_StartHost", "seconds 1", "join", "seconds 3");
 			Spawner local = Play.Side(true), other = Play.Side(false);
 			Assert.Equal(0, local.faction);
 			Assert.Equal(1, other.faction);
@@ -67,6 +68,8 @@ public class MatchTests
 			play.Do("seconds 1", "click btn_VictoryMenu");
 			Assert.Equal("1 Multiplayer Game Played", Play.Text("txt_Stats_MultiPlayer"));
 			Assert.Equal("1 Multiplayer Game Won", Play.Text("txt_Stats_MultiPlayerWon"));
+			// The win is reported once, however long the match stays on its result.
+			Assert.Contains("YOUR_LEADERBOARD_ID: 1" + System.Environment.NewLine, play.Do("click btn_Leaderboard"));
 		}
 	}
 

@@ -161,10 +161,10 @@ public class InGameMenu : MonoBehaviour {
 	public void toggleToolTips() {
 		if(PlayerPrefs.GetInt("showToolTips") == 0) {
 			PlayerPrefs.SetInt("showToolTips",1);
-			btn_ToggleTooltipsIcon.color = new Color(255,0,0,255);
+			btn_ToggleTooltipsIcon.color = new Color(0,0,0,255);
 		} else {
 			PlayerPrefs.SetInt("showToolTips",0);
-			btn_ToggleTooltipsIcon.color = new Color(0,0,0,255);
+			btn_ToggleTooltipsIcon.color = new Color(255,0,0,255);
 		}
 	}
 }

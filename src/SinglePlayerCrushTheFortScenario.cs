@@ -125,7 +125,7 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 					soldier.transform.position = new Vector3(slott.transform.position.x + 1.5f, 1, soldier.currentPosition.y);
 					soldier = (Soldier)sp.spawnedSoldiers[5];
 					fort = (SnowFort)sp.spawnedSnowForts[0];
-					slott = fort.slots[0];
+					slott = fort.slots[1];
 					soldier.transform.position = new Vector3(slott.transform.position.x + 1.5f, 1, soldier.currentPosition.y);
 					soldier = (Soldier)sp.spawnedSoldiers[6];
 					fort = (SnowFort)sp.spawnedSnowForts[0];
@@ -308,10 +308,11 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 		// The ex flag makes loss and win handling run only once, whichever comes first.
 		if(!ex){
 			ex = true;
-			PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
+			// A game that ends before the count at 8 seconds is counted here.
+			if(!ew) PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
 			GameObject vic = GameObject.Find("txt_Victory");
 			vic.GetComponent<Text>().text = "Blue Victory";
-			vic.GetComponent<Outline>().effectColor = new Color(255, 0, 0, 255);
+			vic.GetComponent<Outline>().effectColor = new Color(0, 0, 255, 255);
 			Text txt_TT = GameObject.Find ("txt_TT").GetComponent<Text>();
 			txt_TT.text = "Wow... You, uh. Lost.";
 		}
@@ -319,7 +320,7 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 	public override void logSinglePlayerWin(){
 		if(!ex){
 			ex = true;
-			PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
+			if(!ew) PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
 			GameObject vic = GameObject.Find("txt_Victory");
 			vic.GetComponent<Text>().text = "Red Victory!";
 			vic.GetComponent<Outline>().effectColor = new Color(255, 0, 0, 255);
@@ -338,11 +339,11 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 	public void MainMenuOver(){
 		GameObject.Find ("btn_LeaveGame").GetComponentInChildren<Text>().enabled = true;
 		// Hovering rotates the button image and shows its label; MainMenuOut undoes both.
-		GameObject.Find ("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation =  new Quaternion (0, 0, 180, 0);
+		GameObject.Find ("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation =  Quaternion.AngleAxis (180, Vector3.forward);
 	}
 	public void MainMenuOut(){
 		GameObject.Find ("btn_LeaveGame").GetComponentInChildren<Text>().enabled = false;
-		GameObject.Find ("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation =  new Quaternion (0, 0, 90, 0);
+		GameObject.Find ("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation =  Quaternion.AngleAxis (90, Vector3.forward);
 	}
 	/// <summary>
 	/// Leaving counts as a loss. Then the client and host stop and the transport is reset before

@@ -101,7 +101,8 @@ public class SinglePlayerEndlessWavesScenario : SinglePlayerScenario {
 		else{
 			txt_Warning.text = string.Empty;
 		}
-		// Counts the game once, only after the fortify phase has ended.
+		// Counts the game once the fortify phase has ended; a game lost sooner is counted with
+		// the loss.
 		if(!ew && Time.time - startTimeTick > 60){
 			ew = true;
 			PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
@@ -185,10 +186,11 @@ public class SinglePlayerEndlessWavesScenario : SinglePlayerScenario {
 			Social.ReportScore (Mathf.RoundToInt(survivalTime), leaderBoard, (bool success) =>{
 				ex = true;
 				gameOver = true;
-				PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
+				// A game lost before the count at 60 seconds is counted here.
+				if(!ew) PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
 				GameObject vic = GameObject.Find("txt_Victory");
 				vic.GetComponent<Text>().text = "Blue Victory";
-				vic.GetComponent<Outline>().effectColor = new Color(255, 0, 0, 255);
+				vic.GetComponent<Outline>().effectColor = new Color(0, 0, 255, 255);
 				Text txt_TT = GameObject.Find ("txt_TT").GetComponent<Text>();
 				txt_TT.text = "You held your ground for\n" + survivalTime + " seconds";
 			});
@@ -197,11 +199,11 @@ public class SinglePlayerEndlessWavesScenario : SinglePlayerScenario {
 	}
 	public void MainMenuOver(){
 		GameObject.Find ("btn_LeaveGame").GetComponentInChildren<Text>().enabled = true;
-		GameObject.Find ("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation =  new Quaternion (0, 0, 180, 0);
+		GameObject.Find ("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation =  Quaternion.AngleAxis (180, Vector3.forward);
 	}
 	public void MainMenuOut(){
 		GameObject.Find ("btn_LeaveGame").GetComponentInChildren<Text>().enabled = false;
-		GameObject.Find ("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation =  new Quaternion (0, 0, 90, 0);
+		GameObject.Find ("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation =  Quaternion.AngleAxis (90, Vector3.forward);
 	}
 	/// <summary>
 	/// Leaving reports a loss, shuts the network down and returns to the main scene.

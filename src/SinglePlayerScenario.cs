@@ -39,7 +39,7 @@ public class SinglePlayerScenario : NetworkBehaviour {
 			ex = true;
 			GameObject vic = GameObject.Find("txt_Victory");
 			vic.GetComponent<Text>().text = "Blue Victory";
-			vic.GetComponent<Outline>().effectColor = new Color(255, 0, 0, 255);
+			vic.GetComponent<Outline>().effectColor = new Color(0, 0, 255, 255);
 		}
 	}
 }

@@ -118,7 +118,7 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 		}
 
 		// Tooltips are forced off every frame so they cannot cover tutorial prompts.
-		// prevToolTipSetting holds the old value.
+		// prevToolTipSetting holds the old value, which OnDestroy puts back.
 		PlayerPrefs.SetInt("showToolTips", 0);
 
 		// Nothing below runs until the enemy spawner reports setup complete. All of it assumes
@@ -418,16 +418,13 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 				showContinueButton();
 				txt_Tutorial.text = "Energy can be used for a number of special abilities.";
 				
-				if(Time.frameCount % 30 == 0)
-				{
-					energyIndicatorFill = GameObject.Find("HUDEnergyBar");
-					energyIndicatorGaugeImage = energyIndicatorFill.GetComponent<Image>();
-					// Restores the normal energy bar colours when the highlighting stops.
-					energyIndicatorGaugeImage.color = new Color32(0, 0, 0, 100);
-					energyIndicatorGauge = GameObject.Find("CurrentEnergy");
-					energyIndicatorGaugeImage = energyIndicatorGauge.GetComponent<Image>();
-					energyIndicatorGaugeImage.color = new Color32(135, 225, 255, 255);
-				}
+				energyIndicatorFill = GameObject.Find("HUDEnergyBar");
+				energyIndicatorGaugeImage = energyIndicatorFill.GetComponent<Image>();
+				// Restores the normal energy bar colours when the highlighting stops.
+				energyIndicatorGaugeImage.color = new Color32(0, 0, 0, 100);
+				energyIndicatorGauge = GameObject.Find("CurrentEnergy");
+				energyIndicatorGaugeImage = energyIndicatorGauge.GetComponent<Image>();
+				energyIndicatorGaugeImage.color = new Color32(135, 225, 255, 255);
 
 				// Skips straight to 109, so the medic step (107) is not reached from here. No
 				// block handles 109 or 110; those steps only advance through the Continue button.
@@ -872,15 +869,14 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 	public void MainMenuOver()
 	{
 		GameObject.Find("btn_LeaveGame").GetComponentInChildren<Text>().enabled = true;
-		// The Quaternion is built from raw components rather than Euler angles, so these values
-		// are not degrees.
-		GameObject.Find("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation = new Quaternion(0f, 0f, 180f, 0f);
+		// The arrow turns 180 degrees while the pointer is over the button, and back to 90 on exit.
+		GameObject.Find("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation = Quaternion.AngleAxis(180f, Vector3.forward);
 	}
 	
 	public void MainMenuOut()
 	{
 		GameObject.Find("btn_LeaveGame").GetComponentInChildren<Text>().enabled = false;
-		GameObject.Find("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation = new Quaternion(0f, 0f, 90f, 0f);
+		GameObject.Find("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation = Quaternion.AngleAxis(90f, Vector3.forward);
 	}
 	
 	public void MainMenu()
@@ -892,6 +888,11 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 		NetworkTransport.Shutdown();
 		NetworkTransport.Init();
 		Application.LoadLevel("Main");
+	}
+
+	void OnDestroy()
+	{
+		PlayerPrefs.SetInt("showToolTips", prevToolTipSetting);
 	}
 
 	void UNetVersion(){}

@@ -96,7 +96,8 @@ public class SinglePlayer_Level2 : SinglePlayerScenario {
             }
         }
 
-        // Tooltips are forced off every frame; prevToolTipSetting holds the value read in Start.
+        // Tooltips are forced off every frame; prevToolTipSetting holds the value read in Start,
+        // which OnDestroy puts back.
         PlayerPrefs.SetInt("showToolTips", 0);
 
         // Nothing below runs until the AI spawner reports setup complete.
@@ -410,7 +411,7 @@ public class SinglePlayer_Level2 : SinglePlayerScenario {
     /// </summary>
     public void MainMenuOver() {
         GameObject.Find("btn_LeaveGame").GetComponentInChildren<Text>().enabled = true;
-        GameObject.Find("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation = new Quaternion(0, 0, 180, 0);
+        GameObject.Find("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation = Quaternion.AngleAxis(180, Vector3.forward);
 
     }
 
@@ -418,7 +419,7 @@ public class SinglePlayer_Level2 : SinglePlayerScenario {
     public void MainMenuOut() {
         GameObject.Find("btn_LeaveGame").GetComponentInChildren<Text>().enabled = false;
         RectTransform trans = GameObject.Find("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform;
-        trans.localRotation = new Quaternion(0, 0, 90, 0);
+        trans.localRotation = Quaternion.AngleAxis(90, Vector3.forward);
     }
 
     /// <summary>
@@ -432,5 +433,9 @@ public class SinglePlayer_Level2 : SinglePlayerScenario {
         NetworkTransport.Shutdown();
         NetworkTransport.Init();
         Application.LoadLevel("Main");
+    }
+
+    void OnDestroy() {
+        PlayerPrefs.SetInt("showToolTips", prevToolTipSetting);
     }
 }

@@ -97,7 +97,7 @@ public class SinglePlayer_Level3 : SinglePlayerScenario
         
 
         // Tooltips are forced off every frame while the level runs; Start keeps the old value in
-        // prevToolTipSetting.
+        // prevToolTipSetting, and OnDestroy puts it back.
         PlayerPrefs.SetInt("showToolTips", 0);
         // Nothing below runs until the spawner stored in Start reports setupComplete; until then
         // the script only finds spawners, counts play time and clears the tooltip preference.
@@ -342,8 +342,9 @@ public class SinglePlayer_Level3 : SinglePlayerScenario
             }
 
             // Step 16 waits until the builder passes x = -22; a currentLane other than 0 means the
-            // other route was taken and picks the hopeful message.
-            if(currentStep == 16)
+            // other route was taken and picks the hopeful message. A fallen builder leaves it to
+            // the loss check below.
+            if(currentStep == 16 && playerSpawner.spawnedSoldiers.Count > 0)
             {
                 Soldier newSoldier = (Soldier)playerSpawner.spawnedSoldiers[0];
                 if(newSoldier.currentPosition.x > -22.0f)
@@ -478,14 +479,14 @@ public class SinglePlayer_Level3 : SinglePlayerScenario
         GameObject.Find("btn_LeaveGame").GetComponentInChildren<Text>().enabled = true;
         // The image is rotated to point one way while the pointer is over the leave button and
         // back on exit; the label shows only during hover.
-        GameObject.Find("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation = new Quaternion(0, 0, 180, 0);
+        GameObject.Find("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation = Quaternion.AngleAxis(180, Vector3.forward);
 
     }
 
     public void MainMenuOut()
     {
         GameObject.Find("btn_LeaveGame").GetComponentInChildren<Text>().enabled = false;
-        GameObject.Find("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation = new Quaternion(0, 0, 90, 0);
+        GameObject.Find("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation = Quaternion.AngleAxis(90, Vector3.forward);
     }
 
     public void MainMenu()
@@ -497,6 +498,11 @@ public class SinglePlayer_Level3 : SinglePlayerScenario
         NetworkTransport.Shutdown();
         NetworkTransport.Init();
         Application.LoadLevel("Main");
+    }
+
+    void OnDestroy()
+    {
+        PlayerPrefs.SetInt("showToolTips", prevToolTipSetting);
     }
 
     static void UpdateAchievementProgressCallback(bool success)

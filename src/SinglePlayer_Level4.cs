@@ -157,7 +157,8 @@ public class SinglePlayer_Level4 : SinglePlayerScenario{
 			PlayerPrefs.SetInt ("SinglePlayerGameCount", PlayerPrefs.GetInt ("SinglePlayerGameCount") + 1);
 		}
 
-		// Runs every frame, so tooltips stay off even if something else turns them back on.
+		// Runs every frame, so tooltips stay off even if something else turns them back on;
+		// OnDestroy puts back the setting that Start kept.
 		PlayerPrefs.SetInt ("showToolTips", 0);
 
 		//code executes once the single player game is setup.
@@ -462,7 +463,7 @@ public class SinglePlayer_Level4 : SinglePlayerScenario{
 	public void MainMenuOver()
 	{
 		GameObject.Find("btn_LeaveGame").GetComponentInChildren<Text>().enabled = true;
-		GameObject.Find("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation = new Quaternion(0f,0f,180f,0);
+		GameObject.Find("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation = Quaternion.AngleAxis(180f, Vector3.forward);
 	}
 	
 	/// <summary>
@@ -471,7 +472,7 @@ public class SinglePlayer_Level4 : SinglePlayerScenario{
 	public void MainMenuOut()
 	{
 		GameObject.Find("btn_LeaveGame").GetComponentInChildren<Text>().enabled = false;
-		GameObject.Find("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation = new Quaternion(0f,0f,90f,0);
+		GameObject.Find("btn_LeaveGame").transform.FindChild("Image").GetComponent<Image>().rectTransform.localRotation = Quaternion.AngleAxis(90f, Vector3.forward);
 	}
 	
 	/// <summary>
@@ -486,6 +487,11 @@ public class SinglePlayer_Level4 : SinglePlayerScenario{
 		NetworkTransport.Shutdown();
 		NetworkTransport.Init();
 		Application.LoadLevel("Main");
+	}
+
+	void OnDestroy()
+	{
+		PlayerPrefs.SetInt ("showToolTips", prevToolTipSetting);
 	}
 	
 	private static void fn(bool success) {

@@ -19,6 +19,7 @@ public class BattleTests
 			Assert.Equal(0, PlayerPrefs.GetInt("Music"));
 			Assert.Equal(0, AudioListener.volume);
 			Assert.Equal(0, PlayerPrefs.GetInt("showToolTips"));
+			Assert.Equal(new Color(255, 0, 0, 255), Object.FindObjectOfType<InGameMenu>().btn_ToggleTooltipsIcon.color);
 			play.Do("click btn_Menu");
 			Assert.Equal(1, Time.timeScale);
 			Assert.False(Play.Find("txt_Victory").GetComponent<Text>().enabled);

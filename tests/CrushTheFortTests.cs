@@ -44,7 +44,7 @@ public class CrushTheFortTests
 			Assert.Equal("Crush that fort!", Play.Text("txt_Warning"));
 
 			int catapults = 0;
-			for(int i = 0; i < 400 && !Over(); i++)
+			for(int i = 0; i < 600 && !Over(); i++)
 			{
 				if(local.currentEnergy >= local.transportEnergyCost) play.Do("click btn_RequestTransport");
 				bool farFort = enemy.spawnedSnowForts.Count < 2;
@@ -64,6 +64,7 @@ public class CrushTheFortTests
 			Assert.Equal("You crushed their fort in " + best + " seconds!!!", Play.Text("txt_TT"));
 			play.Do("seconds 1", "click btn_LeaveGame");
 			Assert.Equal("Your best time: " + best + " seconds", Play.Text("txt_WideOpen_CrushTheFortTimer"));
+			Assert.Equal("1 Single Player Game Played", Play.Text("txt_Stats_SinglePlayer"));
 			Assert.Empty(EngineHost.Exceptions);
 		}
 		using(Play play = new Play())

@@ -37,6 +37,7 @@ public class Level4Tests
 			play.Do("click btn_LeaveGame", "seconds 1");
 			Assert.Equal("Main", EngineHost.CurrentScene);
 			Assert.True(Play.Find("btn_Level4").transform.FindChild("Image").FindChild("Completed").GetComponent<Image>().enabled);
+			Assert.Equal(1, PlayerPrefs.GetInt("showToolTips"));
 		}
 	}
 }

@@ -294,7 +294,7 @@ public class Catapult : Soldier
                          float distanceAdjustedForHeight = distanceToTarget - ( this.transform.position.y - enemy.transform.position.y );
 
                          // Only the sign of x is read from this vector, for the facing test below,
-                         // so it is taken before the height adjustment.
+                         // so it comes from the horizontal direction, whatever the height.
                          Vector3 adjustedVector = directionVector.normalized;
 
                          // Holding position gives the full 1.1 × throwingPower range, and walking

@@ -841,7 +841,6 @@ public class Spawner : NetworkBehaviour {
 			fortGO.GetComponent<SnowFort>().currentPosition = position;
 			fortGO.GetComponent<SnowFort>().placed = true;
 			fortGO.GetComponent<SnowFort>().level = level;
-			fortGO.GetComponent<SnowFort>().currentLane = lane;
 			
 			fortGO.GetComponent<SnowFort>().faction = faction;
 			Rpc_RegisterSnowFort(fortGO.GetComponent<SnowFort>().netId);
@@ -914,7 +913,6 @@ public class Spawner : NetworkBehaviour {
 			snowmanGO.GetComponent<Snowman>().placed = true;
 			
 			snowmanGO.GetComponent<Snowman>().faction = faction;
-			snowmanGO.GetComponent<Snowman>().currentLane = lane;
 			Rpc_RegisterSnowman(snowmanGO.GetComponent<Snowman>().netId);
 			credits -= 250;
 

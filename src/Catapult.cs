@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 
@@ -16,12 +15,6 @@ public class Catapult : Soldier
     public GameObject 						obstacleDestroyingContact;
     
     [SyncVar]public bool                    holdingPosition = false; /*!< Boolean determining whether the catapult has been told to hold positiona and defend */
-
-    private static int kRpcRpc_SetFaction;
-    private static int kRpcRpc_SetSnowball;
-    private static int kRpcRpc_LaunchSnowball;
-    private static int kRpcRpc_DamageBarrierSnowImpact;
-    private static int kRpcRpc_StartDeath;
 
     /*!
      * Start
@@ -175,7 +168,7 @@ public class Catapult : Soldier
                 /* CHECK IF DEAD || DYING*/
                 if (health <= 0)
                 {
-                    CallRpc_StartDeath();
+                    Rpc_StartDeath();
                 }
                 else
                 {
@@ -835,221 +828,4 @@ public class Catapult : Soldier
           	Rpc_HideInterface();
         }
     }
-
-	private void UNetVersion() {}
-	public bool NetworkholdingPosition
-	{
-		get {
-			return holdingPosition;
-		}
-		[param: In]
-		set
-		{
-			// The dirty bit 0x20000000 must be the same bit tested as 536870912 in OnSerialize and
-			// OnDeserialize, otherwise changes to holdingPosition are never sent or are misread.
-			base.SetSyncVar(value, ref holdingPosition, 0x20000000u);
-		}
-	}
-	protected static void InvokeRpcRpc_SetFaction(NetworkBehaviour obj, NetworkReader reader)
-	{
-		// These handlers run only when a client is active. On a pure server the call is logged and
-		// dropped.
-		if (!NetworkClient.active)
-		{
-			Debug.LogError("RPC Rpc_SetFaction called on server.");
-			return;
-		}
-		((Catapult)obj).Rpc_SetFaction((int)reader.ReadPackedUInt32());
-	}
-	
-	protected static void InvokeRpcRpc_SetSnowball(NetworkBehaviour obj, NetworkReader reader)
-	{
-		if (!NetworkClient.active)
-		{
-			Debug.LogError("RPC Rpc_SetSnowball called on server.");
-			return;
-		}
-		((Catapult)obj).Rpc_SetSnowball(reader.ReadNetworkId());
-	}
-	
-	protected static void InvokeRpcRpc_LaunchSnowball(NetworkBehaviour obj, NetworkReader reader)
-	{
-		if (!NetworkClient.active)
-		{
-			Debug.LogError("RPC Rpc_LaunchSnowball called on server.");
-			return;
-		}
-		((Catapult)obj).Rpc_LaunchSnowball(reader.ReadVector3(), reader.ReadSingle(), reader.ReadSingle());
-	}
-	
-	protected static void InvokeRpcRpc_DamageBarrierSnowImpact(NetworkBehaviour obj, NetworkReader reader)
-	{
-		if (!NetworkClient.active)
-		{
-			Debug.LogError("RPC Rpc_DamageBarrierSnowImpact called on server.");
-			return;
-		}
-		((Catapult)obj).Rpc_DamageBarrierSnowImpact();
-	}
-	
-	protected static void InvokeRpcRpc_StartDeath(NetworkBehaviour obj, NetworkReader reader)
-	{
-		if (!NetworkClient.active)
-		{
-			Debug.LogError("RPC Rpc_StartDeath called on server.");
-			return;
-		}
-		((Catapult)obj).Rpc_StartDeath();
-	}
-
-
-
-	public void CallRpc_SetFaction(int faction)
-	{
-		// Only the server may send. On a client the call is logged and nothing is sent.
-		if (!NetworkServer.active)
-		{
-			Debug.LogError("RPC Function Rpc_SetFaction called on client.");
-			return;
-		}
-		NetworkWriter networkWriter = new NetworkWriter();
-		networkWriter.Write((short)0);
-		networkWriter.Write((short)2);
-		// The written order is the RPC id, then the netId, then the arguments. The arguments must
-		// be in the order the matching InvokeRpc reads them.
-		networkWriter.WritePackedUInt32((uint)Catapult.kRpcRpc_SetFaction);
-		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
-		networkWriter.WritePackedUInt32((uint)faction);
-		SendRPCInternal(networkWriter, 0, "Rpc_SetFaction");
-	}
-
-	public void CallRpc_SetSnowball(NetworkInstanceId snowballID)
-	{
-		if (!NetworkServer.active)
-		{
-			Debug.LogError("RPC Function Rpc_SetSnowball called on client.");
-			return;
-		}
-		NetworkWriter networkWriter = new NetworkWriter();
-		networkWriter.Write((short)0);
-		networkWriter.Write((short)2);
-		networkWriter.WritePackedUInt32((uint)Catapult.kRpcRpc_SetSnowball);
-		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
-		networkWriter.Write(snowballID);
-		SendRPCInternal(networkWriter, 0, "Rpc_SetSnowball");
-	}
-	
-	public void CallRpc_LaunchSnowball(Vector3 startPosition, float angle, float power)
-	{
-		if (!NetworkServer.active)
-		{
-			Debug.LogError("RPC Function Rpc_LaunchSnowball called on client.");
-			return;
-		}
-		NetworkWriter networkWriter = new NetworkWriter();
-		// startPosition, angle and power are written in the order InvokeRpcRpc_LaunchSnowball
-		// reads them back.
-		networkWriter.Write((short)0);
-		networkWriter.Write((short)2);
-		networkWriter.WritePackedUInt32((uint)Catapult.kRpcRpc_LaunchSnowball);
-		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
-		networkWriter.Write(startPosition);
-		networkWriter.Write(angle);
-		networkWriter.Write(power);
-		SendRPCInternal(networkWriter, 0, "Rpc_LaunchSnowball");
-	}
-	
-	public void CallRpc_DamageBarrierSnowImpact()
-	{
-		if (!NetworkServer.active)
-		{
-			Debug.LogError("RPC Function Rpc_DamageBarrierSnowImpact called on client.");
-			return;
-		}
-		NetworkWriter networkWriter = new NetworkWriter();
-		networkWriter.Write((short)0);
-		networkWriter.Write((short)2);
-		networkWriter.WritePackedUInt32((uint)Catapult.kRpcRpc_DamageBarrierSnowImpact);
-		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
-		SendRPCInternal(networkWriter, 0, "Rpc_DamageBarrierSnowImpact");
-	}
-	
-	public void CallRpc_StartDeath()
-	{
-		if (!NetworkServer.active)
-		{
-			Debug.LogError("RPC Function Rpc_StartDeath called on client.");
-			return;
-		}
-		NetworkWriter networkWriter = new NetworkWriter();
-		networkWriter.Write((short)0);
-		networkWriter.Write((short)2);
-		networkWriter.WritePackedUInt32((uint)Catapult.kRpcRpc_StartDeath);
-		networkWriter.Write(GetComponent<NetworkIdentity>().netId);
-		SendRPCInternal(networkWriter, 0, "Rpc_StartDeath");
-	}
-	/// <summary>
-	/// Ties each RPC id to its handler for this type. Server and clients must register the same ids
-	/// or the calls are not dispatched.
-	/// </summary>
-	static Catapult()
-	{
-		Catapult.kRpcRpc_SetFaction = -1855537397;
-		NetworkBehaviour.RegisterRpcDelegate(typeof(Catapult), Catapult.kRpcRpc_SetFaction, new NetworkBehaviour.CmdDelegate(Catapult.InvokeRpcRpc_SetFaction));
-		Catapult.kRpcRpc_SetSnowball = -1506642189;
-		NetworkBehaviour.RegisterRpcDelegate(typeof(Catapult), Catapult.kRpcRpc_SetSnowball, new NetworkBehaviour.CmdDelegate(Catapult.InvokeRpcRpc_SetSnowball));
-		Catapult.kRpcRpc_LaunchSnowball = -907444730;
-		NetworkBehaviour.RegisterRpcDelegate(typeof(Catapult), Catapult.kRpcRpc_LaunchSnowball, new NetworkBehaviour.CmdDelegate(Catapult.InvokeRpcRpc_LaunchSnowball));
-		Catapult.kRpcRpc_DamageBarrierSnowImpact = -1879867392;
-		NetworkBehaviour.RegisterRpcDelegate(typeof(Catapult), Catapult.kRpcRpc_DamageBarrierSnowImpact, new NetworkBehaviour.CmdDelegate(Catapult.InvokeRpcRpc_DamageBarrierSnowImpact));
-		Catapult.kRpcRpc_StartDeath = -1040881949;
-		NetworkBehaviour.RegisterRpcDelegate(typeof(Catapult), Catapult.kRpcRpc_StartDeath, new NetworkBehaviour.CmdDelegate(Catapult.InvokeRpcRpc_StartDeath));
-		NetworkCRC.RegisterBehaviour("Catapult", 0);
-	}
-	
-	public override bool OnSerialize(NetworkWriter writer, bool forceAll)
-	{
-		// The base class writes its fields first. OnDeserialize must read in the same order.
-		bool result = base.OnSerialize(writer, forceAll);
-		// A full snapshot writes the value without a dirty mask. OnDeserialize's initialState
-		// branch reads it the same way.
-		if (forceAll)
-		{
-			writer.Write(holdingPosition);
-			return true;
-		}
-		// Delta updates always write the dirty mask, even when nothing changed, because the reader
-		// always reads one.
-		bool flag = false;
-		if ((base.syncVarDirtyBits & 536870912u) != 0u)
-		{
-			if (!flag)
-			{
-				writer.WritePackedUInt32(base.syncVarDirtyBits);
-				flag = true;
-			}
-			writer.Write(holdingPosition);
-		}
-		if (!flag)
-		{
-			writer.WritePackedUInt32(base.syncVarDirtyBits);
-		}
-		return flag || result;
-	}
-	
-	public override void OnDeserialize(NetworkReader reader, bool initialState)
-	{
-		base.OnDeserialize(reader, initialState);
-		if (initialState)
-		{
-			holdingPosition = reader.ReadBoolean();
-			return;
-		}
-		// The mask is read before the value, matching the write order in OnSerialize.
-		int num = (int)reader.ReadPackedUInt32();
-		if ((num & 536870912) != 0)
-		{
-			holdingPosition = reader.ReadBoolean();
-		}
-	}
 }

@@ -357,19 +357,4 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 		NetworkTransport.Init();
 		Application.LoadLevel("Main");
 	}
-	/// <summary>
-	/// Adds no synced fields of its own, so serialization only forwards to the base class.
-	/// </summary>
-	public override bool OnSerialize (NetworkWriter writer, bool forceAll)
-	{
-		bool SyncVarDirty = default(bool);
-		bool toReturn = base.OnSerialize(writer, forceAll);
-		return SyncVarDirty | toReturn;
-	}
-	
-	public override void OnDeserialize (NetworkReader reader, bool initialState)
-	{
-		base.OnDeserialize(reader, initialState);
-	}
-	void UNetVersion(){}
 }

@@ -216,16 +216,4 @@ public class SinglePlayerEndlessWavesScenario : SinglePlayerScenario {
 		NetworkTransport.Init();
 		Application.LoadLevel("Main");
 	}
-	void UNetVersion(){}
-	public override bool OnSerialize (NetworkWriter writer, bool forceAll)
-	{
-		bool SyncVarDirty = default(bool);
-		bool toReturn = base.OnSerialize(writer, forceAll);
-		return SyncVarDirty | toReturn;
-	}
-	
-	public override void OnDeserialize (NetworkReader reader, bool initialState)
-	{
-		base.OnDeserialize(reader, initialState);
-	}
 }

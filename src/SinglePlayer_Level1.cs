@@ -894,22 +894,4 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 	{
 		PlayerPrefs.SetInt("showToolTips", prevToolTipSetting);
 	}
-
-	void UNetVersion(){}
-
-	public override bool OnSerialize (NetworkWriter writer, bool forceAll)
-	{
-		bool dirty = false;
-
-		
-		// This class adds no synced state of its own. It only passes serialization through to the
-		// base class.
-		dirty |= base.OnSerialize(writer, forceAll);
-		return dirty;
-	}
-
-	public override void OnDeserialize (NetworkReader reader, bool initialState)
-	{
-		base.OnDeserialize(reader, initialState);
-	}
 }

@@ -508,22 +508,4 @@ public class SinglePlayer_Level3 : SinglePlayerScenario
     static void UpdateAchievementProgressCallback(bool success)
     {
     }
-
-    void UNetVersion()
-    {
-
-    }
-
-    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
-    {
-        // resultOut is always false, so the result is just what the base class returns.
-        bool resultOut = new bool();
-        bool returnResult = base.OnSerialize(writer, forceAll);
-        return resultOut | returnResult;
-    }
-
-    public override void OnDeserialize(NetworkReader reader, bool initialState)
-    {
-        base.OnDeserialize(reader, initialState);
-    }
 }

@@ -3,12 +3,9 @@
 // process: StartHost makes this process server and client and adds the local player; a second
 // player joins a running host through the host control NetworkServer.JoinSecondPlayer; StartClient
 // with no host in this process fails as a connection that nobody answers. SyncVar, Command and
-// ClientRpc carry no behaviour: the game calls Cmd_ and Rpc_ methods directly. The weaver-form
-// members that Catapult.cs uses work in-process: SendRPCInternal hands the message to the delegate
-// registered for it.
+// ClientRpc carry no behaviour: the game calls Cmd_ and Rpc_ methods directly.
 using System;
 using System.Collections.Generic;
-using System.IO;
 
 namespace UnityEngine.Networking
 {
@@ -51,12 +48,6 @@ namespace UnityEngine.Networking
 		public static void Shutdown() { initialized = false; }
 	}
 
-	public static class NetworkCRC
-	{
-		internal static readonly Dictionary<string, int> behaviours = new Dictionary<string, int>();
-		public static void RegisterBehaviour(string name, int channel) { behaviours[name] = channel; }
-	}
-
 	public class NetworkIdentity : MonoBehaviour
 	{
 		internal bool spawned;
@@ -69,9 +60,6 @@ namespace UnityEngine.Networking
 
 	public class NetworkBehaviour : MonoBehaviour
 	{
-		public delegate void CmdDelegate(NetworkBehaviour obj, NetworkReader reader);
-		static readonly Dictionary<int, KeyValuePair<Type, CmdDelegate>> rpcs = new Dictionary<int, KeyValuePair<Type, CmdDelegate>>();
-
 		NetworkIdentity identity
 		{
 			get
@@ -84,89 +72,6 @@ namespace UnityEngine.Networking
 		public bool isServer { get { return NetworkServer.active && identity.spawned; } }
 		public bool isLocalPlayer { get { return NetworkClient.active && identity.localPlayer; } }
 		public NetworkInstanceId netId { get { return identity.netId; } }
-		public uint syncVarDirtyBits { get; private set; }
-
-		protected void SetSyncVar<T>(T value, ref T fieldValue, uint dirtyBit)
-		{
-			if(!EqualityComparer<T>.Default.Equals(value, fieldValue)) syncVarDirtyBits |= dirtyBit;
-			fieldValue = value;
-		}
-
-		public virtual bool OnSerialize(NetworkWriter writer, bool initialState) { return false; }
-		public virtual void OnDeserialize(NetworkReader reader, bool initialState) { }
-
-		protected static void RegisterRpcDelegate(Type invokeClass, int cmdHash, CmdDelegate func)
-		{
-			rpcs[cmdHash] = new KeyValuePair<Type, CmdDelegate>(invokeClass, func);
-		}
-
-		// The message goes to the object its netId names, on this process's client, at once.
-		protected void SendRPCInternal(NetworkWriter writer, int channelId, string rpcName)
-		{
-			NetworkReader reader = new NetworkReader(writer.ToArray());
-			reader.ReadInt16();
-			reader.ReadInt16();
-			int hash = (int)reader.ReadPackedUInt32();
-			GameObject target = ClientScene.FindLocalObject(reader.ReadNetworkId());
-			KeyValuePair<Type, CmdDelegate> rpc;
-			if(target == null || !rpcs.TryGetValue(hash, out rpc))
-			{
-				Debug.LogError("Could not send " + rpcName + ": no object or no handler for it.");
-				return;
-			}
-			foreach(Component c in target.components)
-				if(rpc.Key.IsInstanceOfType(c))
-				{
-					rpc.Value((NetworkBehaviour)c, reader);
-					return;
-				}
-		}
-	}
-
-	public class NetworkWriter
-	{
-		readonly MemoryStream stream = new MemoryStream();
-		readonly BinaryWriter writer;
-		public NetworkWriter() { writer = new BinaryWriter(stream); }
-		internal byte[] ToArray() { writer.Flush(); return stream.ToArray(); }
-		public void Write(short value) { writer.Write(value); }
-		public void Write(bool value) { writer.Write(value); }
-		public void Write(float value) { writer.Write(value); }
-		public void Write(Vector3 value) { writer.Write(value.x); writer.Write(value.y); writer.Write(value.z); }
-		public void Write(NetworkInstanceId value) { WritePackedUInt32(value.value); }
-
-		// Seven bits a byte, the high bit telling that more follow.
-		public void WritePackedUInt32(uint value)
-		{
-			while(value >= 0x80)
-			{
-				writer.Write((byte)(value | 0x80));
-				value >>= 7;
-			}
-			writer.Write((byte)value);
-		}
-	}
-
-	public class NetworkReader
-	{
-		readonly BinaryReader reader;
-		internal NetworkReader(byte[] data) { reader = new BinaryReader(new MemoryStream(data)); }
-		internal short ReadInt16() { return reader.ReadInt16(); }
-		public bool ReadBoolean() { return reader.ReadBoolean(); }
-		public float ReadSingle() { return reader.ReadSingle(); }
-		public Vector3 ReadVector3() { return new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle()); }
-		public NetworkInstanceId ReadNetworkId() { return new NetworkInstanceId(ReadPackedUInt32()); }
-
-		public uint ReadPackedUInt32()
-		{
-			uint value = 0;
-			for(int shift = 0; ; shift += 7)
-			{
-				byte b = reader.ReadByte();
-				value |= (uint)(b & 0x7f) << shift;
-				if(b < 0x80) return value;
-			}
-		}
 	}
 
 	public static class ClientScene

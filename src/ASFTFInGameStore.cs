@@ -117,7 +117,7 @@ public class ASFTFInGameStore : MonoBehaviour {
                     {
                         // The fallback is the bare price with two decimals, such as "1.99", with
                         // no currency sign.
-                        moneyAmountWithCurrencyString = ((PurchaseWithMarket)((Soomla.Store.PurchasableVirtualItem)good).PurchaseType).MarketItem.Price.ToString("0.00");
+                        moneyAmountWithCurrencyString = ((PurchaseWithMarket)good.PurchaseType).MarketItem.Price.ToString("0.00");
                     }
 
 

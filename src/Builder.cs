@@ -93,7 +93,7 @@ public class Builder : Soldier  {
 				}
 
 				// Reset here while riding a sled is skipped; a sled keeps its previous status.
-				currentStatus = 0;
+				currentStatus = status.FALLING;
 
 				if (Time.frameCount % 2 == 0) {
 
@@ -449,7 +449,7 @@ public class Builder : Soldier  {
 
 	[ClientRpc]
 	public void Rpc_DamageBarrierSnowImpact(){
-		GameObject block = (GameObject)Instantiate (snowImpactPrefab, obstacleDestroyingContact.transform.position, obstacleDestroyingContact.transform.rotation);
+		GameObject snowImpact = (GameObject)Instantiate (snowImpactPrefab, obstacleDestroyingContact.transform.position, obstacleDestroyingContact.transform.rotation);
 	}
 
 

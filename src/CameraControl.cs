@@ -187,7 +187,7 @@ public class CameraControl : MonoBehaviour {
 								currentCamera.orthographicSize = Mathf.Max(currentCamera.orthographicSize, 0.1f);
 								// This upper bound is the level-span width limit rather than
 								// orthographicSizeMax, so pinch can exceed the scroll-wheel
-								// maximum; the line 106 clamp pulls it back on the next frame.
+								// maximum; the clamp in Update pulls it back on the next frame.
 								currentCamera.orthographicSize = Mathf.Clamp(Camera.main.orthographicSize, orthographicSizeMin, (Mathf.Abs(minX) + Mathf.Abs(maxX))*0.9f);
 							}
 							else{

@@ -140,7 +140,7 @@ public class Catapult : Soldier
             }
 
             // Status is reset to 0 at the start of every server update.
-            currentStatus = 0;
+            currentStatus = status.FALLING;
 
             // The state logic runs only on even frames, halving its cost. The animator flags at
             // the end are still pushed every frame from the synced state.

@@ -78,7 +78,7 @@ public class Defender : Soldier {
 				if(faction == 1){
 					frontBarriers = "Faction1Barriers";
 				}
-				currentStatus = 0;
+				currentStatus = status.FALLING;
 				// State is worked out only on even frames to halve the overlap checks; animator
 				// flags are still sent every frame.
 				if(Time.frameCount % 2 == 0){
@@ -338,19 +338,19 @@ public class Defender : Soldier {
 							}
 						}
 					}
-					foreach(Snowman sb in s.spawnedSnowmen){
-						if(sb != null){
-							if(Mathf.Abs(sb.currentPosition.x - currentPosition.x) < 4){
-								if(Vector3.Distance(sb.top.block.transform.position,obstacleDestroyingContact.transform.position) < 3f){
-									sb.top.health = sb.top.health - UnityEngine.Random.Range(0,2);
+					foreach(Snowman snowman in s.spawnedSnowmen){
+						if(snowman != null){
+							if(Mathf.Abs(snowman.currentPosition.x - currentPosition.x) < 4){
+								if(Vector3.Distance(snowman.top.block.transform.position,obstacleDestroyingContact.transform.position) < 3f){
+									snowman.top.health = snowman.top.health - UnityEngine.Random.Range(0,2);
 									damaged = true;
 								}
-								if(Vector3.Distance(sb.middle.block.transform.position,obstacleDestroyingContact.transform.position) < 3f){
-									sb.middle.health = sb.middle.health - UnityEngine.Random.Range(0,2);
+								if(Vector3.Distance(snowman.middle.block.transform.position,obstacleDestroyingContact.transform.position) < 3f){
+									snowman.middle.health = snowman.middle.health - UnityEngine.Random.Range(0,2);
 									damaged = true;
 								}
-								if(Vector3.Distance(sb.bottom.block.transform.position,obstacleDestroyingContact.transform.position) < 3f){
-									sb.bottom.health = sb.bottom.health - UnityEngine.Random.Range(0,2);
+								if(Vector3.Distance(snowman.bottom.block.transform.position,obstacleDestroyingContact.transform.position) < 3f){
+									snowman.bottom.health = snowman.bottom.health - UnityEngine.Random.Range(0,2);
 									damaged = true;
 								}
 							}

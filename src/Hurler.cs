@@ -77,7 +77,7 @@ public class Hurler : Soldier {
                     layerDesired = "Faction1Barriers";
                 }
 
-                currentStatus = 0;
+                currentStatus = status.FALLING;
 
                 // The physics and state checks run only on even frames, which halves the
                 // OverlapCircle cost. The animator parameters below are still pushed every frame.
@@ -245,11 +245,11 @@ public class Hurler : Soldier {
                             // The reach limit is throwingPower times 1.1, or times 1.25 from a
                             // fort slot. With throwingPower at 15 that is 16.5 in the open or
                             // 18.75 in a slot.
-                            float throwingAngle = this.throwingPower * 1.1f;
+                            float reach = this.throwingPower * 1.1f;
                             if(this.inSlot) {
-                                throwingAngle = this.throwingPower * 1.25f;
+                                reach = this.throwingPower * 1.25f;
                             }
-                            if(distance < throwingAngle) {
+                            if(distance < reach) {
                                 // Faction 0 only engages enemies to its right (positive x) and
                                 // faction 1 only enemies to its left, so an enemy behind the
                                 // hurler never triggers an attack.
@@ -273,41 +273,41 @@ public class Hurler : Soldier {
                 Vector3 startPos = this.transform.position;
                 Vector3 enemyPos = new Vector3(enemyTarget.transform.position.x, enemyTarget.transform.position.y, enemyTarget.transform.position.z);
                 float distToEnemy = Vector3.Distance(enemyPos, startPos);
-                float throwingAngle = this.throwingPower * 1f;
+                float power = this.throwingPower * 1f;
                 if(inSlot) {
-                    throwingAngle *= 1.33f;
+                    power *= 1.33f;
                 }
                 // The ratio of distance to effective reach decides how far above the target to
                 // aim. Farther throws get a larger random upward offset to arc the snowball.
                 // Example: reach 15, target 12 away at the same height gives 0.8, so the aim point
                 // rises by 1.5 to 3.5 units. Below 0.33 there is no offset.
-                if(distToEnemy / (throwingAngle - (startPos.y - enemyPos.y)) > 0.9) {
+                if(distToEnemy / (power - (startPos.y - enemyPos.y)) > 0.9) {
                     float randomComponent = Random.Range(1.5f, 4.0f);
                     Debug.Log(">.9       "+randomComponent+"     "+faction);
                     enemyPos = enemyPos + (Vector3.up * randomComponent);
-                } else if(distToEnemy / (throwingAngle - (startPos.y - enemyPos.y)) > 0.75f) {
+                } else if(distToEnemy / (power - (startPos.y - enemyPos.y)) > 0.75f) {
                     float randomComponent = Random.Range(1.5f, 3.5f);
                     Debug.Log(">.8       "+randomComponent+"     "+faction);
                     enemyPos = enemyPos + (Vector3.up * randomComponent);
-                } else if(distToEnemy / (throwingAngle - (startPos.y - enemyPos.y)) > 0.5f) {
+                } else if(distToEnemy / (power - (startPos.y - enemyPos.y)) > 0.5f) {
                     float randomComponent = Random.Range(0.5f, 1.5f);
                     Debug.Log(">.5       "+randomComponent+"     "+faction);
                     enemyPos = enemyPos + (Vector3.up * randomComponent);
-                } else if(distToEnemy / (throwingAngle - (startPos.y - enemyPos.y)) > 0.33) {
+                } else if(distToEnemy / (power - (startPos.y - enemyPos.y)) > 0.33) {
                     float randomComponent = Random.Range(-0.25f, 1.25f);
                     Debug.Log(">.33       "+randomComponent+"     "+faction);
                     enemyPos = enemyPos + (Vector3.up * randomComponent);
                 }
-                float angleAdjustFactor = throwingAngle - (startPos.y - enemyPos.y) * 0.5f;
+                float angleAdjustFactor = power - (startPos.y - enemyPos.y) * 0.5f;
                 // This overwrites the value from the line above, and neither value is read later
                 // in the method.
-                angleAdjustFactor = Random.Range(throwingAngle * 0.9f, throwingAngle * 1.1f);
+                angleAdjustFactor = Random.Range(power * 0.9f, power * 1.1f);
                 Vector3 trajectory = (enemyPos - startPos).normalized;
                 // The snowball launches from the "gloveF" descendant rather than from the body
                 // origin, so the throw starts at the hand.
                 ammunition.startPosition = getDescendant(transform, "gloveF").transform.position;
                 ammunition.direction = trajectory;
-                ammunition.power = throwingAngle;
+                ammunition.power = power;
                 ammunition.faction = faction;
                 ammunition.lane = currentLane;
                 ammunition.Rpc_SetInitialLaunch();

@@ -51,7 +51,7 @@ public class OldDefender : Soldier {
 		// it.
 		if(dieing) {falling = false;}
 		
-		bool allowedToWalk = checkForEnemyInRange();
+		bool enemyInRange = checkForEnemyInRange();
 		
 		SnowFortSlot inRangeSlot = checkForSlotWithinRange();
 		if(this.health <= 0) {
@@ -75,12 +75,12 @@ public class OldDefender : Soldier {
 			if(blocked) {walking = false;}
 			if(ammo <= 0) {loaded = false;}
 			
-			if(allowedToWalk && ammo < maxAmmo && !loaded) {
+			if(enemyInRange && ammo < maxAmmo && !loaded) {
 				loading = true;
 				attacking = false;
 			}
 			
-			if(readyToFire && allowedToWalk && ammo > 0 && !loadingStarted) {
+			if(readyToFire && enemyInRange && ammo > 0 && !loadingStarted) {
 				attacking = true;
 			}
 			else {

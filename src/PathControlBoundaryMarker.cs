@@ -50,24 +50,21 @@ public class PathControlBoundaryMarker : MonoBehaviour {
 				}
 				else {
 						// An end marker always sends toLane, whatever lane the unit is on.
-						Spawner[] spawnerArray1 = FindObjectsOfType(typeof(Spawner)) as Spawner[];
+						Spawner[] spawnerArray = FindObjectsOfType(typeof(Spawner)) as Spawner[];
 					
-						float tempLane1 = currentSoldier.currentLane;
-						tempLane1 = this.toLane;
-					
-						foreach(Spawner currentPlayerSpawner in spawnerArray1) {
+						foreach(Spawner currentPlayerSpawner in spawnerArray) {
 							if(currentPlayerSpawner.isLocalPlayer) {
-								currentPlayerSpawner.Cmd_ChangeSoldierLane(currentSoldier.netId, tempLane1);
+								currentPlayerSpawner.Cmd_ChangeSoldierLane(currentSoldier.netId, this.toLane);
 							}
 						}
 				}
 			}
 		}
 		else if(other.gameObject.GetComponent<Sled>() != null) {
-			Sled currentSoldier = other.gameObject.GetComponent<Sled>();
-			if(currentSoldier.faction == this.faction) {
+			Sled currentSled = other.gameObject.GetComponent<Sled>();
+			if(currentSled.faction == this.faction) {
 				if(this.startMarker) {
-					float tempLane = currentSoldier.currentLane;
+					float tempLane = currentSled.currentLane;
 				
 					Spawner[] spawnerArray = FindObjectsOfType(typeof(Spawner)) as Spawner[];
 
@@ -79,30 +76,27 @@ public class PathControlBoundaryMarker : MonoBehaviour {
 						
 						foreach(Spawner currentPlayerSpawner in spawnerArray) {
 							if(currentPlayerSpawner.isLocalPlayer) {
-								currentPlayerSpawner.Cmd_ChangeSledLane(currentSoldier.netId, tempLane);
+								currentPlayerSpawner.Cmd_ChangeSledLane(currentSled.netId, tempLane);
 							}
 						}
 					}
 				}
 				else {
-						Spawner[] spawnerArray1 = FindObjectsOfType(typeof(Spawner)) as Spawner[];
+						Spawner[] spawnerArray = FindObjectsOfType(typeof(Spawner)) as Spawner[];
 					
-						float tempLane1 = currentSoldier.currentLane;
-						tempLane1 = this.toLane;
-					
-						foreach(Spawner currentPlayerSpawner in spawnerArray1) {
+						foreach(Spawner currentPlayerSpawner in spawnerArray) {
 							if(currentPlayerSpawner.isLocalPlayer) {
-								currentPlayerSpawner.Cmd_ChangeSledLane(currentSoldier.netId, tempLane1);
+								currentPlayerSpawner.Cmd_ChangeSledLane(currentSled.netId, this.toLane);
 							}
 						}
 				}
 			}
 		}
 		else if(other.gameObject.GetComponent<Medic>() != null) {
-			Medic currentSoldier = other.gameObject.GetComponent<Medic>();
-			if(currentSoldier.faction == this.faction) {
+			Medic currentMedic = other.gameObject.GetComponent<Medic>();
+			if(currentMedic.faction == this.faction) {
 				if(this.startMarker) {
-					float tempLane = currentSoldier.currentLane;
+					float tempLane = currentMedic.currentLane;
 				
 					Spawner[] spawnerArray = FindObjectsOfType(typeof(Spawner)) as Spawner[];
 
@@ -114,20 +108,17 @@ public class PathControlBoundaryMarker : MonoBehaviour {
 						
 						foreach(Spawner currentPlayerSpawner in spawnerArray) {
 							if(currentPlayerSpawner.isLocalPlayer) {
-								currentPlayerSpawner.Cmd_ChangeMedicLane(currentSoldier.netId, tempLane);
+								currentPlayerSpawner.Cmd_ChangeMedicLane(currentMedic.netId, tempLane);
 							}
 						}
 					}
 				}
 				else {
-						Spawner[] spawnerArray1 = FindObjectsOfType(typeof(Spawner)) as Spawner[];
+						Spawner[] spawnerArray = FindObjectsOfType(typeof(Spawner)) as Spawner[];
 					
-						float tempLane1 = currentSoldier.currentLane;
-						tempLane1 = this.toLane;
-					
-						foreach(Spawner currentPlayerSpawner in spawnerArray1) {
+						foreach(Spawner currentPlayerSpawner in spawnerArray) {
 							if(currentPlayerSpawner.isLocalPlayer) {
-								currentPlayerSpawner.Cmd_ChangeMedicLane(currentSoldier.netId, tempLane1);
+								currentPlayerSpawner.Cmd_ChangeMedicLane(currentMedic.netId, this.toLane);
 							}
 						}
 				}

@@ -66,7 +66,7 @@ public class SnowFort : NetworkBehaviour
 			// blocks.
 			blocks = new SnowBlock[10];
 			//1
-			GameObject blk1 = Instantiate(SnowblockPrefab) as GameObject;		
+			GameObject blk1 = Instantiate(SnowblockPrefab);		
 			blocks[0] = blk1.GetComponent<SnowBlock>();
 			blocks[0].transform.parent = Blocks;
 			blocks[0].transform.localPosition = (new Vector3(0f,0.25f,-1.17f));
@@ -74,7 +74,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[0].faction = faction;
 			blocks[0].currentLane = Mathf.RoundToInt(currentLane);
 			
-			GameObject blk2 = Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk2 = Instantiate(SnowblockPrefab);
 			blocks[1] = blk2.GetComponent<SnowBlock>();
 			blocks[1].transform.parent = Blocks;
 			blocks[1].transform.localPosition = (new Vector3(0f,0.77f,-1f));
@@ -82,7 +82,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[1].faction= faction;
 			blocks[1].currentLane = Mathf.RoundToInt(currentLane);
 			
-			GameObject blk3 = Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk3 = Instantiate(SnowblockPrefab);
 			blocks[2] = blk3.GetComponent<SnowBlock>();
 			blocks[2].transform.parent = Blocks;
 			blocks[2].transform.localPosition = (new Vector3(-0.9f,0.25f,-1.07f));
@@ -90,7 +90,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[2].faction= faction;
 			blocks[2].currentLane = Mathf.RoundToInt(currentLane);
 			
-			GameObject blk4= Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk4= Instantiate(SnowblockPrefab);
 			blocks[3] = blk4.GetComponent<SnowBlock>();
 			blocks[3].transform.parent = Blocks;
 			blocks[3].transform.localPosition = (new Vector3(-0.776f,0.77f,-0.9f));
@@ -98,7 +98,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[3].faction= faction;			
 			blocks[3].currentLane = Mathf.RoundToInt(currentLane);
 			
-			GameObject blk5 = Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk5 = Instantiate(SnowblockPrefab);
 			blocks[4] = blk5.GetComponent<SnowBlock>();
 			blocks[4].transform.parent = Blocks;
 			blocks[4].transform.localPosition = (new Vector3(0.9f,0.25f,-1.07f));
@@ -106,7 +106,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[4].faction= faction;
 			blocks[4].currentLane = Mathf.RoundToInt(currentLane);
 			
-			GameObject blk6 = Instantiate(SnowblockPrefab) as GameObject;	
+			GameObject blk6 = Instantiate(SnowblockPrefab);	
 			blocks[5] = blk6.GetComponent<SnowBlock>();
 			blocks[5].transform.parent = Blocks;
 			blocks[5].transform.localPosition = (new Vector3(0.776f,0.77f,-0.9f));				
@@ -116,7 +116,7 @@ public class SnowFort : NetworkBehaviour
 			
 			
 			//2
-			GameObject blk7 = Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk7 = Instantiate(SnowblockPrefab);
 			blocks[6] = blk7.GetComponent<SnowBlock>();
 			blocks[6].transform.parent = Blocks;
 			blocks[6].transform.localPosition = (new Vector3(-1.75f,0.25f,-0.97f));
@@ -124,7 +124,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[6].faction= faction;
 			blocks[6].currentLane = Mathf.RoundToInt(currentLane);
 			
-			GameObject blk8 = Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk8 = Instantiate(SnowblockPrefab);
 			blocks[7] = blk8.GetComponent<SnowBlock>();
 			blocks[7].transform.parent = Blocks;
 			blocks[7].transform.localPosition = (new Vector3(-1.56f,0.77f,-0.8f));
@@ -132,7 +132,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[7].faction= faction;
 			blocks[7].currentLane = Mathf.RoundToInt(currentLane);
 			
-			GameObject blk9 = Instantiate(SnowblockPrefab) as GameObject;	
+			GameObject blk9 = Instantiate(SnowblockPrefab);	
 			blocks[8] = blk9.GetComponent<SnowBlock>();
 			blocks[8].transform.parent = Blocks;
 			blocks[8].transform.localPosition = (new Vector3(1.75f,0.25f,-0.97f));
@@ -140,7 +140,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[8].faction= faction;
 			blocks[8].currentLane = Mathf.RoundToInt(currentLane);
 			
-			GameObject blk10 = Instantiate(SnowblockPrefab) as GameObject;	
+			GameObject blk10 = Instantiate(SnowblockPrefab);	
 			blocks[9] = blk10.GetComponent<SnowBlock>();
 			blocks[9].transform.parent = Blocks;
 			blocks[9].transform.localPosition = (new Vector3(1.56f,0.77f,-0.8f));
@@ -162,7 +162,7 @@ public class SnowFort : NetworkBehaviour
 		if(isServer && blocks[0] == null)
 		{
 			//1
-			GameObject blk1 = Instantiate(SnowblockPrefab) as GameObject;		
+			GameObject blk1 = Instantiate(SnowblockPrefab);		
 			// The block is spawned on the network before Rpc_Setup is sent, so clients already
 			// have the object when the RPC for it arrives.
 			NetworkServer.Spawn(blk1);		
@@ -175,7 +175,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[0].faction = faction;
 			blocks[0].currentLane = Mathf.RoundToInt(currentLane);
 			
-			GameObject blk2 = Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk2 = Instantiate(SnowblockPrefab);
 			NetworkServer.Spawn(blk2);
 			blocks[1] = blk2.GetComponent<SnowBlock>();
 			blocks[1].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockCBT", (new Vector3(0f,0.77f,-1f)),1, 1.1f);
@@ -183,7 +183,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[1].faction= faction;
 			blocks[1].currentLane = Mathf.RoundToInt(currentLane);
 			
-			GameObject blk3 = Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk3 = Instantiate(SnowblockPrefab);
 			NetworkServer.Spawn(blk3);
 			blocks[2] = blk3.GetComponent<SnowBlock>();
 			blocks[2].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockLB1", (new Vector3(-0.9f,0.25f,-1.07f)),2,1.1f);
@@ -191,7 +191,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[2].faction= faction;
 			blocks[2].currentLane = Mathf.RoundToInt(currentLane);
 			
-			GameObject blk4= Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk4= Instantiate(SnowblockPrefab);
 			NetworkServer.Spawn(blk4);
 			blocks[3] = blk4.GetComponent<SnowBlock>();
 			blocks[3].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockLT1", (new Vector3(-0.776f,0.77f,-0.9f)),3,1.1f);
@@ -199,7 +199,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[3].faction= faction;			
 			blocks[3].currentLane = Mathf.RoundToInt(currentLane);
 			
-			GameObject blk5 = Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk5 = Instantiate(SnowblockPrefab);
 			NetworkServer.Spawn(blk5);
 			blocks[4] = blk5.GetComponent<SnowBlock>();
 			blocks[4].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockRB1", (new Vector3(0.9f,0.25f,-1.07f)),4,1.1f);
@@ -207,7 +207,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[4].faction= faction;
 			blocks[4].currentLane = Mathf.RoundToInt(currentLane);
 			
-			GameObject blk6 = Instantiate(SnowblockPrefab) as GameObject;	
+			GameObject blk6 = Instantiate(SnowblockPrefab);	
 			NetworkServer.Spawn(blk6);	
 			blocks[5] = blk6.GetComponent<SnowBlock>();
 			blocks[5].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockRT1", (new Vector3(0.776f,0.77f,-0.9f)),5,1.1f);				
@@ -217,7 +217,7 @@ public class SnowFort : NetworkBehaviour
 			
 			
 			//2
-			GameObject blk7 = Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk7 = Instantiate(SnowblockPrefab);
 			NetworkServer.Spawn(blk7);
 			blocks[6] = blk7.GetComponent<SnowBlock>();
 			blocks[6].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockLB2", (new Vector3(-1.75f,0.25f,-0.97f)),6,1.1f);
@@ -227,7 +227,7 @@ public class SnowFort : NetworkBehaviour
 			// any other faction, including -1, it is team 0.
 			blocks[6].blockingFaction = ((faction == 0) ? 1 : 0);
 			blocks[6].currentLane = Mathf.RoundToInt(currentLane);
-			GameObject blk8 = Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk8 = Instantiate(SnowblockPrefab);
 			NetworkServer.Spawn(blk8);
 			blocks[7] = blk8.GetComponent<SnowBlock>();
 			blocks[7].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockLT2", (new Vector3(-1.56f,0.77f,-0.8f)),7,1.1f);
@@ -235,7 +235,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[7].faction= faction;
 			blocks[7].blockingFaction = ((faction == 0) ? 1 : 0);
 			blocks[7].currentLane = Mathf.RoundToInt(currentLane);
-			GameObject blk9 = Instantiate(SnowblockPrefab) as GameObject;	
+			GameObject blk9 = Instantiate(SnowblockPrefab);	
 			NetworkServer.Spawn(blk9);
 			blocks[8] = blk9.GetComponent<SnowBlock>();
 			blocks[8].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockRB2", (new Vector3(1.75f,0.25f,-0.97f)),8,1.1f);
@@ -243,7 +243,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[8].faction= faction;
 			blocks[8].blockingFaction = ((faction == 0) ? 1 : 0);
 			blocks[8].currentLane = Mathf.RoundToInt(currentLane);
-			GameObject blk10 = Instantiate(SnowblockPrefab) as GameObject;	
+			GameObject blk10 = Instantiate(SnowblockPrefab);	
 			NetworkServer.Spawn(blk10);
 			blocks[9] = blk10.GetComponent<SnowBlock>();
 			blocks[9].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockRT2", (new Vector3(1.56f,0.77f,-0.8f)),9,1.1f);
@@ -255,7 +255,7 @@ public class SnowFort : NetworkBehaviour
 			
 			//Upgrades
 			//2
-			GameObject blk01 = Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk01 = Instantiate(SnowblockPrefab);
 			NetworkServer.Spawn(blk01);
 			blocks[10] = blk01.GetComponent<SnowBlock>();
 			blocks[10].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockLB3", (new Vector3(-2.6f,0.25f,-0.9f)),10,1.1f);
@@ -266,7 +266,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[10].blockingFaction = ((faction == 0) ? 1 : 0);
 			blocks[10].gameObject.tag = "FortLevel2";
 			blocks[10].currentLane = Mathf.RoundToInt(currentLane);
-			GameObject blk11 = Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk11 = Instantiate(SnowblockPrefab);
 			NetworkServer.Spawn(blk11);
 			blocks[11] = blk11.GetComponent<SnowBlock>();
 			blocks[11].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockLT3", (new Vector3(-2.34f,0.77f,-0.6f)),11,1.1f);
@@ -275,7 +275,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[11].blockingFaction = ((faction == 0) ? 1 : 0);
 			blocks[11].gameObject.tag = "FortLevel2";
 			blocks[11].currentLane = Mathf.RoundToInt(currentLane);
-			GameObject blk12 = Instantiate(SnowblockPrefab) as GameObject;	
+			GameObject blk12 = Instantiate(SnowblockPrefab);	
 			NetworkServer.Spawn(blk12);
 			blocks[12] = blk12.GetComponent<SnowBlock>();
 			blocks[12].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockRB3", (new Vector3(2.6f,0.25f,-0.77f)),12,1.1f);
@@ -284,7 +284,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[12].blockingFaction = ((faction == 0) ? 1 : 0);
 			blocks[12].gameObject.tag = "FortLevel2";
 			blocks[12].currentLane = Mathf.RoundToInt(currentLane);
-			GameObject blk13 = Instantiate(SnowblockPrefab) as GameObject;	
+			GameObject blk13 = Instantiate(SnowblockPrefab);	
 			NetworkServer.Spawn(blk13);
 			blocks[13] = blk13.GetComponent<SnowBlock>();
 			blocks[13].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockRT3", (new Vector3(2.34f,0.77f,-0.6f)),13,1.1f);
@@ -295,7 +295,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[13].currentLane = Mathf.RoundToInt(currentLane);
 			
 			//3
-			GameObject blk14 = Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk14 = Instantiate(SnowblockPrefab);
 			NetworkServer.Spawn(blk14);
 			blocks[14] = blk14.GetComponent<SnowBlock>();
 			blocks[14].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockLB4", (new Vector3(-3.38f,0.25f,-0.57f)),14,1.1f);
@@ -304,7 +304,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[14].blockingFaction = ((faction == 0) ? 1 : 0);
 			blocks[14].gameObject.tag = "FortLevel3";
 			blocks[14].currentLane = Mathf.RoundToInt(currentLane);
-			GameObject blk15 = Instantiate(SnowblockPrefab) as GameObject;
+			GameObject blk15 = Instantiate(SnowblockPrefab);
 			NetworkServer.Spawn(blk15);
 			blocks[15] = blk15.GetComponent<SnowBlock>();
 			blocks[15].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockLT4", (new Vector3(-3.13f,0.77f,-0.4f)),15,1.1f);
@@ -313,7 +313,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[15].blockingFaction = ((faction == 0) ? 1 : 0);
 			blocks[15].gameObject.tag = "FortLevel3";
 			blocks[15].currentLane = Mathf.RoundToInt(currentLane);
-			GameObject blk16 = Instantiate(SnowblockPrefab) as GameObject;	
+			GameObject blk16 = Instantiate(SnowblockPrefab);	
 			NetworkServer.Spawn(blk16);
 			blocks[16] = blk16.GetComponent<SnowBlock>();
 			blocks[16].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockRB4", (new Vector3(3.38f,0.25f,-0.57f)),16,1.1f);
@@ -322,7 +322,7 @@ public class SnowFort : NetworkBehaviour
 			blocks[16].blockingFaction = ((faction == 0) ? 1 : 0);
 			blocks[16].gameObject.tag = "FortLevel3";
 			blocks[16].currentLane = Mathf.RoundToInt(currentLane);
-			GameObject blk17 = Instantiate(SnowblockPrefab) as GameObject;	
+			GameObject blk17 = Instantiate(SnowblockPrefab);	
 			NetworkServer.Spawn(blk17);
 			blocks[17] = blk17.GetComponent<SnowBlock>();
 			blocks[17].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "BlockRT4", (new Vector3(3.13f,0.77f,-0.4f)),17,1.1f);
@@ -339,24 +339,24 @@ public class SnowFort : NetworkBehaviour
 			
 			//Initialize the two default slots			
 			slots = new SnowFortSlot[4];
-			GameObject fortslot1 = Instantiate(SnowFortSlotPrefab) as GameObject;
+			GameObject fortslot1 = Instantiate(SnowFortSlotPrefab);
 			NetworkServer.Spawn(fortslot1);
 			slots[0] = fortslot1.GetComponent<SnowFortSlot>();
 			// The false argument makes each slot start inactive. The last argument is the slot
 			// index and matches its position in the slots array.
 			slots[0].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "Slot1", (new Vector3(-0.8f,-0.87f,-10f)), false, faction, 0);	
-			GameObject fortslot2 = Instantiate(SnowFortSlotPrefab) as GameObject;
+			GameObject fortslot2 = Instantiate(SnowFortSlotPrefab);
 			NetworkServer.Spawn(fortslot2);
 			slots[1] = fortslot2.GetComponent<SnowFortSlot>();
 			slots[1].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "Slot2", (new Vector3(0.8f,-0.87f,-10f)),false, faction, 1);	
 			
 			//Hidden slots
-			GameObject fortslot3 = Instantiate(SnowFortSlotPrefab) as GameObject;
+			GameObject fortslot3 = Instantiate(SnowFortSlotPrefab);
 			NetworkServer.Spawn(fortslot3);
 			slots[2] = fortslot3.GetComponent<SnowFortSlot>();
 			slots[2].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "Slot3", (new Vector3(-2.5f,-0.87f,-10f)),false, faction, 2);	
 			
-			GameObject fortslot4 = Instantiate(SnowFortSlotPrefab) as GameObject;
+			GameObject fortslot4 = Instantiate(SnowFortSlotPrefab);
 			NetworkServer.Spawn(fortslot4);
 			slots[3] = fortslot4.GetComponent<SnowFortSlot>();
 			slots[3].Rpc_Setup(gameObject.GetComponent<NetworkIdentity>().netId, "Slot4", (new Vector3(2.5f,-0.87f,-10f)),false, faction, 3);
@@ -593,7 +593,7 @@ public class SnowFort : NetworkBehaviour
 	/// </summary>
 	public void setPosition(Vector3 pos)
 	{
-		Vector2 worldpos = (Vector2)Camera.main.ScreenToWorldPoint(pos);
+		Vector2 worldpos = Camera.main.ScreenToWorldPoint(pos);
 		RaycastHit2D[] ray = Physics2D.RaycastAll(new Vector2(worldpos.x, worldpos.y), -Vector2.up, 50f);
 		foreach(RaycastHit2D hit in ray)
 		{
@@ -1019,9 +1019,9 @@ public class SnowFort : NetworkBehaviour
 	        ChildList.AddRange(getChildren(child)); //add childrens children
 	    }
 	    
-	    Transform[] buttons = new Transform[ChildList.Count];
-	    ChildList.CopyTo(buttons);
-	    return buttons;
+	    Transform[] children = new Transform[ChildList.Count];
+	    ChildList.CopyTo(children);
+	    return children;
 	}
 	public void clearSlots()
 	{

@@ -138,9 +138,9 @@ public class SnowFortSlot : NetworkBehaviour
         {
             // Slots under a SnowFort move beneath its "Slots" child. If that child is missing, the
             // slot stays directly under the fort.
-            Transform[] t1 = localParent.getChildren(gameObject.transform.parent.transform);
+            Transform[] children = localParent.getChildren(gameObject.transform.parent.transform);
 
-            foreach (Transform child in t1)
+            foreach (Transform child in children)
             {
                 if (child.name == "Slots")
                 {

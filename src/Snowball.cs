@@ -267,13 +267,13 @@ public class Snowball : NetworkBehaviour {
 							if (size == 1)
 							{
 								GameObject obj = Instantiate(snowImpactPrefab , transform.position, transform.rotation) as GameObject;
-								ParticleSystem snowBurst = obj.GetComponent<ParticleSystem>() as ParticleSystem;
+								ParticleSystem snowBurst = obj.GetComponent<ParticleSystem>();
 								snowBurst.startSpeed = 0.33f;
 							}
 							else
 							{
 								GameObject obj = Instantiate(snowImpactLargePrefab, transform.position, transform.rotation) as GameObject;
-								ParticleSystem snowBurst = obj.GetComponent<ParticleSystem>() as ParticleSystem;
+								ParticleSystem snowBurst = obj.GetComponent<ParticleSystem>();
 								snowBurst.startSpeed = 2f;
 							}
 
@@ -318,7 +318,7 @@ public class Snowball : NetworkBehaviour {
 						if (size == 1)
 						{
 							GameObject obj = Instantiate(snowImpactPrefab, transform.position, transform.rotation) as GameObject;
-							ParticleSystem snowBurst = obj.GetComponent<ParticleSystem>() as ParticleSystem;
+							ParticleSystem snowBurst = obj.GetComponent<ParticleSystem>();
 							snowBurst.startSpeed = 0.33f;
 						}
 						else
@@ -357,7 +357,7 @@ public class Snowball : NetworkBehaviour {
 									block.health = block.health - Random.Range(2, 5);
 
 									GameObject obj = Instantiate(snowImpactLargePrefab, transform.position, transform.rotation) as GameObject;
-									ParticleSystem snowBurst = obj.GetComponent<ParticleSystem>() as ParticleSystem;
+									ParticleSystem snowBurst = obj.GetComponent<ParticleSystem>();
 									snowBurst.startSpeed = 1.5f;
 
 									// blocks starts as three nulls and only a fort or snowman root

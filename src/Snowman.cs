@@ -93,7 +93,7 @@ public class Snowman : NetworkBehaviour
 	/// </summary>
 	SnowBlock makeBlock(bool networked, string name, Vector3 localPosition, int index, float scale)
 	{
-		GameObject blk = Instantiate(SnowblockPrefab) as GameObject;
+		GameObject blk = Instantiate(SnowblockPrefab);
 		SnowBlock block = blk.GetComponent<SnowBlock>();
 		if(networked)
 		{
@@ -122,7 +122,7 @@ public class Snowman : NetworkBehaviour
 	/// </summary>
 	void setPosition(Vector3 pos)
 	{
-		Vector2 worldpos = (Vector2)Camera.main.ScreenToWorldPoint(pos);
+		Vector2 worldpos = Camera.main.ScreenToWorldPoint(pos);
 		RaycastHit2D[] ray = Physics2D.RaycastAll(new Vector2(worldpos.x, worldpos.y), -Vector2.up, 50f);
 		foreach(RaycastHit2D hit in ray)
 		{

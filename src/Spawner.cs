@@ -191,8 +191,7 @@ public class Spawner : NetworkBehaviour {
 			currentPosition = hit.point;
 
 			currentSelection = null;
-			int num = 0;
-			hit = Physics2D.Raycast(new Vector2(num, 10), Vector2.down, 100, 1 << LayerMask.NameToLayer("Ground"));
+			hit = Physics2D.Raycast(new Vector2(0, 10), Vector2.down, 100, 1 << LayerMask.NameToLayer("Ground"));
 			GameObject temp = (GameObject) Instantiate(fortPrefab, new Vector3(0, 0, -10), new Quaternion(0, 0, 0, 0));
 			temp.GetComponent<SnowFort>().faction = faction;
 			currentSelection = temp;
@@ -234,14 +233,14 @@ public class Spawner : NetworkBehaviour {
 
 			// moves buttons around for spawner on right
 			if(faction != 0) {
-				GameObject btn_Hurler = GameObject.Find("btn_Hurler");
-				GameObject btn_Builder = GameObject.Find("btn_Builder");
-				GameObject btn_Defender = GameObject.Find("btn_Defender");
-				GameObject btn_Catapult = GameObject.Find("btn_Catapult");
-				if(btn_Hurler != null) btn_Hurler.transform.FindChild("Image").transform.localScale = new Vector3(-1, 1, 1);
-				if(btn_Builder != null) btn_Builder.transform.FindChild("Image").transform.localScale = new Vector3(-1, 1, 1);
-				if(btn_Defender != null) btn_Defender.transform.FindChild("Image").transform.localScale = new Vector3(-1, 1, 1);
-				if(btn_Catapult != null) btn_Catapult.transform.FindChild("Image").transform.localScale = new Vector3(-1, 1, 1);
+				GameObject hurlerGO = GameObject.Find("btn_Hurler");
+				GameObject builderGO = GameObject.Find("btn_Builder");
+				GameObject defenderGO = GameObject.Find("btn_Defender");
+				GameObject catapultGO = GameObject.Find("btn_Catapult");
+				if(hurlerGO != null) hurlerGO.transform.FindChild("Image").transform.localScale = new Vector3(-1, 1, 1);
+				if(builderGO != null) builderGO.transform.FindChild("Image").transform.localScale = new Vector3(-1, 1, 1);
+				if(defenderGO != null) defenderGO.transform.FindChild("Image").transform.localScale = new Vector3(-1, 1, 1);
+				if(catapultGO != null) catapultGO.transform.FindChild("Image").transform.localScale = new Vector3(-1, 1, 1);
 			}
 			
 			if(faction == 0) {
@@ -286,8 +285,8 @@ public class Spawner : NetworkBehaviour {
 			btn_UpgradeAccuracy = GameObject.Find("btn_UpgradeAccuracy").GetComponent<UpgradeSoldierButton>();
 			btn_UpgradeBuildingSpeed = GameObject.Find("btn_UpgradeBuildingSpeed").GetComponent<UpgradeSoldierButton>();
 			
-			var factionBackgrounds2 = GameObject.FindGameObjectsWithTag("FactionColour");
-			foreach (var bg in factionBackgrounds2) {
+			var factionBackgrounds = GameObject.FindGameObjectsWithTag("FactionColour");
+			foreach (var bg in factionBackgrounds) {
 				Image bgImage = bg.GetComponent<Image>();
 				if(bgImage != null) {
 					if(faction == 0) bgImage.color = new Color(1, 0.1f, 0.1f, 0.9f);
@@ -498,18 +497,18 @@ public class Spawner : NetworkBehaviour {
 					}
 				}
 				else {
-					if(btn_Hurler != null) ((Button)btn_Hurler.GetComponent<Button>()).interactable = (globalReady && hurlerReady);
-					if(btn_Defender != null) ((Button)btn_Defender.GetComponent<Button>()).interactable = (globalReady && defenderReady);
-					if(btn_Builder != null) ((Button)btn_Builder.GetComponent<Button>()).interactable = (globalReady && builderReady);
-					if(btn_Catapult != null) ((Button)btn_Catapult.GetComponent<Button>()).interactable = (globalReady && catapultReady);
-					if(btn_Snowfort != null) ((Button)btn_Snowfort.GetComponent<Button>()).interactable = (globalReady && credits >= 250);
-					if(btn_Snowman != null) ((Button)btn_Snowman.GetComponent<Button>()).interactable = (globalReady && credits >= 250);
+					if(btn_Hurler != null) btn_Hurler.GetComponent<Button>().interactable = (globalReady && hurlerReady);
+					if(btn_Defender != null) btn_Defender.GetComponent<Button>().interactable = (globalReady && defenderReady);
+					if(btn_Builder != null) btn_Builder.GetComponent<Button>().interactable = (globalReady && builderReady);
+					if(btn_Catapult != null) btn_Catapult.GetComponent<Button>().interactable = (globalReady && catapultReady);
+					if(btn_Snowfort != null) btn_Snowfort.GetComponent<Button>().interactable = (globalReady && credits >= 250);
+					if(btn_Snowman != null) btn_Snowman.GetComponent<Button>().interactable = (globalReady && credits >= 250);
 				}
 				
-				if(btn_RequestTransport != null) ((Button)btn_RequestTransport.GetComponent<Button>()).interactable = (globalReady && transportReady);
-				if(btn_RequestMedic != null) ((Button)btn_RequestMedic.GetComponent<Button>()).interactable = (globalReady && medicReady);
-				if(btn_PiercingCold != null) ((Button)btn_PiercingCold.GetComponent<Button>()).interactable = (globalReady && piercingColdReady);
-				if(btn_FlashFreeze != null) ((Button)btn_FlashFreeze.GetComponent<Button>()).interactable = (globalReady && currentSelection != null && currentSelection.GetComponent<Soldier>() != null && flashFreezeReady);
+				if(btn_RequestTransport != null) btn_RequestTransport.GetComponent<Button>().interactable = (globalReady && transportReady);
+				if(btn_RequestMedic != null) btn_RequestMedic.GetComponent<Button>().interactable = (globalReady && medicReady);
+				if(btn_PiercingCold != null) btn_PiercingCold.GetComponent<Button>().interactable = (globalReady && piercingColdReady);
+				if(btn_FlashFreeze != null) btn_FlashFreeze.GetComponent<Button>().interactable = (globalReady && currentSelection != null && currentSelection.GetComponent<Soldier>() != null && flashFreezeReady);
 				bool showBtnEmergencyFieldPromotion = false;
 				if(btn_EmergencyFieldPromotion != null && currentSelection != null && currentSelection.GetComponent<Soldier>() != null) {
 					Soldier s = currentSelection.GetComponent<Soldier>();
@@ -518,7 +517,7 @@ public class Spawner : NetworkBehaviour {
 					}
 				}
 				
-				if(btn_EmergencyFieldPromotion != null) ((Button)btn_EmergencyFieldPromotion.GetComponent<Button>()).interactable = (globalReady && showBtnEmergencyFieldPromotion && emergencyPromotionReady);
+				if(btn_EmergencyFieldPromotion != null) btn_EmergencyFieldPromotion.GetComponent<Button>().interactable = (globalReady && showBtnEmergencyFieldPromotion && emergencyPromotionReady);
 			}
 		}
 
@@ -805,9 +804,8 @@ public class Spawner : NetworkBehaviour {
 	public void spawnFort() {
 		if(!placing) {
 			currentSelection = null;
-			int num = 0;
-			RaycastHit2D hit = Physics2D.Raycast(new Vector2(num, 10), Vector2.down, 100, 1 << LayerMask.NameToLayer("Ground"));
-			GameObject temp = (GameObject) Instantiate(fortPrefab, new Vector3((float)Input.mousePosition.x, (float)hit.point.y+1f, -10), new Quaternion(0, 0, 0, 0));
+			RaycastHit2D hit = Physics2D.Raycast(new Vector2(0, 10), Vector2.down, 100, 1 << LayerMask.NameToLayer("Ground"));
+			GameObject temp = (GameObject) Instantiate(fortPrefab, new Vector3(Input.mousePosition.x, hit.point.y+1f, -10), new Quaternion(0, 0, 0, 0));
 			temp.GetComponent<SnowFort>().faction = faction;
 			temp.GetComponent<SnowFort>().spawnLocalBlocksOnly();
 			currentSelection = temp;
@@ -877,9 +875,8 @@ public class Spawner : NetworkBehaviour {
 	public void spawnSnowman() {
 		if(!placing) {
 			currentSelection = null;
-			int num = 0;
-			RaycastHit2D hit = Physics2D.Raycast(new Vector2(num, 10), Vector2.down, 100, 1 << LayerMask.NameToLayer("Ground"));
-			GameObject temp = (GameObject) Instantiate(snowmanPrefab, new Vector3((float)Input.mousePosition.x, (float)hit.point.y+0.5f, -10), new Quaternion(0, 0, 0, 0));
+			RaycastHit2D hit = Physics2D.Raycast(new Vector2(0, 10), Vector2.down, 100, 1 << LayerMask.NameToLayer("Ground"));
+			GameObject temp = (GameObject) Instantiate(snowmanPrefab, new Vector3(Input.mousePosition.x, hit.point.y+0.5f, -10), new Quaternion(0, 0, 0, 0));
 			temp.GetComponent<Snowman>().faction = faction;
 			temp.GetComponent<Snowman>().spawnLocalBlocksOnly();
 			currentSelection = temp;

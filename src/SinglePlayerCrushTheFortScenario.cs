@@ -35,9 +35,9 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 
 	void Update(){
 		Spawner[] spawners = FindObjectsOfType(typeof(Spawner)) as Spawner[];
-		// Runs once (ev) and waits until both spawners exist and the first one reports setup
-		// complete, so the fort, snowmen and soldiers are placed on a ready spawner.
-		if(!ev && spawners.Length == 2 && spawners[0].setupComplete){
+		// Runs once (enemySetUp) and waits until both spawners exist and the first one reports
+		// setup complete, so the fort, snowmen and soldiers are placed on a ready spawner.
+		if(!enemySetUp && spawners.Length == 2 && spawners[0].setupComplete){
 			CameraControl cc = FindObjectOfType<CameraControl>();
 			foreach(Spawner sp in spawners){
 				if(sp.faction == 1){
@@ -64,7 +64,7 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 					// The AI component is added only after the manual spawns, so the scripted
 					// garrison is in place before the AI starts acting.
 					sp.gameObject.AddComponent<EnemySpawnerCrushTheFortAI>();
-					ev = true;
+					enemySetUp = true;
 					// The enemy economy is overridden, so its 20000 credits are not replaced by
 					// normal regeneration.
 					sp.economyOverride = true;
@@ -152,16 +152,16 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 				}
 			}
 		}
-		if(!ew){
-			// Until ew is set, once the camera is past x = 20 and more than 4 seconds have passed,
-			// it is sent back to minX; this is called again on every such frame.
+		if(!gameCounted){
+			// Until gameCounted is set, once the camera is past x = 20 and more than 4 seconds have
+			// passed, it is sent back to minX; this is called again on every such frame.
 			if(GameObject.Find("Camera (eye)").GetComponent<CameraControl>().transform.position.x > 20f && Time.time - startTimeTick > 4){
 				Camera.main.GetComponent<CameraControl>().movetoXPosition(Camera.main.GetComponent<CameraControl>().minX, Time.time);
 			}
 		}
 		// At 8 seconds the intro ends, once only: one more enemy soldier is spawned, the enemy is
 		// cut to 3000 credits, the warning is cleared and the game count goes up.
-		if(!ew && Time.time - startTimeTick > 8){
+		if(!gameCounted && Time.time - startTimeTick > 8){
 			if(spawners.Length == 2){
 				foreach(Spawner sp in spawners){
 					if(sp.faction == 1){
@@ -171,7 +171,7 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 					GameObject.Find("txt_Warning").GetComponent<Text>().text = string.Empty ;
 				}
 			}
-			ew = true;
+			gameCounted = true;
 			PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
 			
 		}
@@ -305,11 +305,11 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 		
 	}
 	public override void logSinglePlayerLoss(){
-		// The ex flag makes loss and win handling run only once, whichever comes first.
-		if(!ex){
-			ex = true;
+		// The resultLogged flag makes loss and win handling run only once, whichever comes first.
+		if(!resultLogged){
+			resultLogged = true;
 			// A game that ends before the count at 8 seconds is counted here.
-			if(!ew) PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
+			if(!gameCounted) PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
 			GameObject vic = GameObject.Find("txt_Victory");
 			vic.GetComponent<Text>().text = "Blue Victory";
 			vic.GetComponent<Outline>().effectColor = new Color(0, 0, 255, 255);
@@ -318,9 +318,9 @@ public class SinglePlayerCrushTheFortScenario : SinglePlayerScenario {
 		}
 	}
 	public override void logSinglePlayerWin(){
-		if(!ex){
-			ex = true;
-			if(!ew) PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
+		if(!resultLogged){
+			resultLogged = true;
+			if(!gameCounted) PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
 			GameObject vic = GameObject.Find("txt_Victory");
 			vic.GetComponent<Text>().text = "Red Victory!";
 			vic.GetComponent<Outline>().effectColor = new Color(255, 0, 0, 255);

@@ -57,13 +57,13 @@ public class SinglePlayerEndlessWavesScenario : SinglePlayerScenario {
 			// Runs once. The enemy AI is added but kept inactive until the 60-second mark. The
 			// player gets 6250 fixed-economy credits, and the camera is limited to x between -20
 			// and 20.
-			if(!ev && spawners.Length == 2 ){
+			if(!enemySetUp && spawners.Length == 2 ){
 				CameraControl cc = FindObjectOfType<CameraControl>();
 				foreach(Spawner sp in spawners){
 					if(sp.faction == 1){
 						sp.AI = true;
 						sp.gameObject.AddComponent<EnemySpawnerEndlessWavesAI>();
-						ev = true;
+						enemySetUp = true;
 						sp.GetComponent<EnemySpawnerEndlessWavesAI>().activeAI = false;
 					}
 					else{
@@ -103,8 +103,8 @@ public class SinglePlayerEndlessWavesScenario : SinglePlayerScenario {
 		}
 		// Counts the game once the fortify phase has ended; a game lost sooner is counted with
 		// the loss.
-		if(!ew && Time.time - startTimeTick > 60){
-			ew = true;
+		if(!gameCounted && Time.time - startTimeTick > 60){
+			gameCounted = true;
 			PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
 
 		}
@@ -180,14 +180,14 @@ public class SinglePlayerEndlessWavesScenario : SinglePlayerScenario {
 
 	}
 	public override void logSinglePlayerLoss(){
-		// All loss handling, including setting ex, happens only in the score callback, so until it
-		// runs, each call submits the score again.
-		if(!ex){
+		// All loss handling, including setting resultLogged, happens only in the score callback, so
+		// until it runs, each call submits the score again.
+		if(!resultLogged){
 			Social.ReportScore (Mathf.RoundToInt(survivalTime), leaderBoard, (bool success) =>{
-				ex = true;
+				resultLogged = true;
 				gameOver = true;
 				// A game lost before the count at 60 seconds is counted here.
-				if(!ew) PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
+				if(!gameCounted) PlayerPrefs.SetInt("SinglePlayerGameCount", PlayerPrefs.GetInt("SinglePlayerGameCount") + 1);
 				GameObject vic = GameObject.Find("txt_Victory");
 				vic.GetComponent<Text>().text = "Blue Victory";
 				vic.GetComponent<Outline>().effectColor = new Color(0, 0, 255, 255);

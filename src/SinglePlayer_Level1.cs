@@ -568,7 +568,7 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 				SnowFort interactedFort = playerSpawner.spawnedSnowForts[0] as SnowFort;
 				interactedFort.hideInterface();
 				txt_Tutorial.text = "The first: Hurlers. A long range offensive focused unit, capable of throwing the most snow over the longest range.";
-				((Spawner) playerSpawner).hurlerReady = false;
+				playerSpawner.hurlerReady = false;
 				ability = "btn_Hurler";
 				GameObject.Find(ability).transform.position = new Vector3( GameObject.Find(ability).transform.position.x, 10, 0);
 				showContinueButton();
@@ -580,7 +580,7 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 				interactedFort.hideInterface();
 				interactedFort.btn_Upgrade.transform.position = new Vector3(10000, 10000, 10000);
 				txt_Tutorial.text = "The second: Defenders. A mid range defensive unit. Armed with a shield, this soldier can soak up incoming damage... But is also capable of returning fire.";
-				((Spawner) playerSpawner).defenderReady = false;
+				playerSpawner.defenderReady = false;
 				ability = "btn_Hurler";
 				GameObject.Find(ability).transform.position = new Vector3( GameObject.Find(ability).transform.position.x, 10000, -10000 );
 				ability = "btn_Defender";
@@ -686,7 +686,7 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 				interactedFort.hideInterface();
 				interactedFort.btn_Upgrade.transform.position = new Vector3(10000, 10000, 10000);
 				txt_Tutorial.text = "Now we need the third type of infantry: Builders. Capable of building and upgrading Snowforts and Snowmen. Builders are deadly at close range.";
-				((Spawner) playerSpawner).builderReady = false;
+				playerSpawner.builderReady = false;
 				ability = "btn_Builder";
 				GameObject.Find(ability).transform.position = new Vector3( GameObject.Find(ability).transform.position.x, 10, 0);
 				showContinueButton();
@@ -698,7 +698,7 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 				interactedFort.hideInterface();
 				hideContinueButton();
 				txt_Tutorial.text = "<b>Summon a builder to actually build the snowman</b>. Until it's built any enemy can destroy that snowman just by getting close to it.";
-				((Spawner) playerSpawner).builderReady = true;
+				playerSpawner.builderReady = true;
 				currentStep ++;
 			}
 			
@@ -742,7 +742,7 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 				// the promotion happened by energy falling below 60.
 				if(playerSpawner.currentEnergy < 60f)
 				{
-					((Spawner) playerSpawner).currentEnergy = 60f;
+					playerSpawner.currentEnergy = 60f;
 				}
 				// Clears the selection so the player must choose a soldier for the promotion.
 				playerSpawner.currentSelection = null;
@@ -799,7 +799,7 @@ public class SinglePlayer_Level1 : SinglePlayerScenario
 			if(currentStep == 33)
 			{
 				txt_Tutorial.text = "Time to take that fort!\n\nRequest some more soldiers and release the ones in your fort by clicking on the icons below them.";
-				((Button) btn_Continue).transform.position = new Vector3(((Button) btn_Continue).transform.position.x, -10000, ((Button) btn_Continue).transform.position.z);
+				btn_Continue.transform.position = new Vector3(btn_Continue.transform.position.x, -10000, btn_Continue.transform.position.z);
 
 				SnowFort interactedFort = playerSpawner.spawnedSnowForts[0] as SnowFort;
 				// Advances once both fort slots are empty, meaning the player released both

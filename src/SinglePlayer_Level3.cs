@@ -130,42 +130,42 @@ public class SinglePlayer_Level3 : SinglePlayerScenario
                 btn_PathController.interactable = false;
 
 
-                String newString = "btn_Hurler";
+                String buttonName = "btn_Hurler";
                 // Only btn_Hurler is checked for null; the other names are expected to exist
                 // whenever it does, and a missing one throws here.
-                if (GameObject.Find(newString) != null)
+                if (GameObject.Find(buttonName) != null)
                 {
-                    GameObject.Find(newString).transform.position = new Vector3(GameObject.Find(newString).transform.position.x, 10000, -10000);
+                    GameObject.Find(buttonName).transform.position = new Vector3(GameObject.Find(buttonName).transform.position.x, 10000, -10000);
 
-                    newString = "btn_Defender";
-                    GameObject.Find(newString).transform.position = new Vector3(GameObject.Find(newString).transform.position.x, 10000, -10000);
+                    buttonName = "btn_Defender";
+                    GameObject.Find(buttonName).transform.position = new Vector3(GameObject.Find(buttonName).transform.position.x, 10000, -10000);
 
-                    newString = "btn_Builder";
-                    GameObject.Find(newString).transform.position = new Vector3(GameObject.Find(newString).transform.position.x, 10000, -10000);
+                    buttonName = "btn_Builder";
+                    GameObject.Find(buttonName).transform.position = new Vector3(GameObject.Find(buttonName).transform.position.x, 10000, -10000);
 
-                    newString = "btn_Catapult";
-                    GameObject.Find(newString).transform.position = new Vector3(GameObject.Find(newString).transform.position.x, 10000, -10000);
+                    buttonName = "btn_Catapult";
+                    GameObject.Find(buttonName).transform.position = new Vector3(GameObject.Find(buttonName).transform.position.x, 10000, -10000);
 
-                    newString = "btn_Snowfort";
-                    GameObject.Find(newString).transform.position = new Vector3(GameObject.Find(newString).transform.position.x, 10000, -10000);
+                    buttonName = "btn_Snowfort";
+                    GameObject.Find(buttonName).transform.position = new Vector3(GameObject.Find(buttonName).transform.position.x, 10000, -10000);
 
-                    newString = "btn_Snowman";
-                    GameObject.Find(newString).transform.position = new Vector3(GameObject.Find(newString).transform.position.x, 10000, -10000);
+                    buttonName = "btn_Snowman";
+                    GameObject.Find(buttonName).transform.position = new Vector3(GameObject.Find(buttonName).transform.position.x, 10000, -10000);
 
-                    newString = "btn_RequestMedic";
-                    GameObject.Find(newString).transform.position = new Vector3(GameObject.Find(newString).transform.position.x, 10000, -10000);
+                    buttonName = "btn_RequestMedic";
+                    GameObject.Find(buttonName).transform.position = new Vector3(GameObject.Find(buttonName).transform.position.x, 10000, -10000);
 
-                    newString = "btn_RequestTransport";
-                    GameObject.Find(newString).transform.position = new Vector3(GameObject.Find(newString).transform.position.x, 10000, -10000);
+                    buttonName = "btn_RequestTransport";
+                    GameObject.Find(buttonName).transform.position = new Vector3(GameObject.Find(buttonName).transform.position.x, 10000, -10000);
 
-                    newString = "btn_PiercingCold";
-                    GameObject.Find(newString).transform.position = new Vector3(GameObject.Find(newString).transform.position.x, 10000, -10000);
+                    buttonName = "btn_PiercingCold";
+                    GameObject.Find(buttonName).transform.position = new Vector3(GameObject.Find(buttonName).transform.position.x, 10000, -10000);
 
-                    newString = "btn_FlashFreeze";
-                    GameObject.Find(newString).transform.position = new Vector3(GameObject.Find(newString).transform.position.x, 10000, -10000);
+                    buttonName = "btn_FlashFreeze";
+                    GameObject.Find(buttonName).transform.position = new Vector3(GameObject.Find(buttonName).transform.position.x, 10000, -10000);
 
-                    newString = "btn_EmergencyFieldPromotion";
-                    GameObject.Find(newString).transform.position = new Vector3(GameObject.Find(newString).transform.position.x, 10000, -10000);
+                    buttonName = "btn_EmergencyFieldPromotion";
+                    GameObject.Find(buttonName).transform.position = new Vector3(GameObject.Find(buttonName).transform.position.x, 10000, -10000);
                 }
                 
             }
@@ -191,7 +191,7 @@ public class SinglePlayer_Level3 : SinglePlayerScenario
                 SnowFort unmanncedFort = (SnowFort)AISpawner.spawnedSnowForts[0];
                 GameObject snowFort = GameObject.Instantiate(AISpawner.fortPrefab, new Vector3(30f, 0f, -10), new Quaternion(0, 0, 0, 0)) as GameObject;
                 SnowFort newFort = snowFort.GetComponent<SnowFort>();
-                newFort.GetComponent<SnowFort>().faction = AISpawner.faction;
+                newFort.faction = AISpawner.faction;
                 AISpawner.currentSelection = snowFort;
                 AISpawner.placing = true;
                 newFort.currentPosition = new Vector3(30, AISpawner.transform.position.y, -10);
@@ -243,16 +243,16 @@ public class SinglePlayer_Level3 : SinglePlayerScenario
 
             if (currentStep == 5)
             {
-                SnowFort firstFort = (SnowFort)AISpawner.spawnedSnowForts[1];
-                camera_Main.movetoXPosition(firstFort.transform.position.x, Time.time);
+                SnowFort secondFort = (SnowFort)AISpawner.spawnedSnowForts[1];
+                camera_Main.movetoXPosition(secondFort.transform.position.x, Time.time);
                 currentStep++;
             }
 
             if (currentStep == 6)
             {
 
-                SnowFort firstFort = (SnowFort)AISpawner.spawnedSnowForts[1];
-                exclamationMark.transform.position = new Vector3(firstFort.transform.position.x, firstFort.transform.position.y + 3, firstFort.transform.position.z);
+                SnowFort secondFort = (SnowFort)AISpawner.spawnedSnowForts[1];
+                exclamationMark.transform.position = new Vector3(secondFort.transform.position.x, secondFort.transform.position.y + 3, secondFort.transform.position.z);
                 txt_Tutorial.text = "Our scouts have reported two forts in our way. A manned one... And this unmanned one.";
                 showContinueButton();
             }
@@ -503,9 +503,5 @@ public class SinglePlayer_Level3 : SinglePlayerScenario
     void OnDestroy()
     {
         PlayerPrefs.SetInt("showToolTips", prevToolTipSetting);
-    }
-
-    static void UpdateAchievementProgressCallback(bool success)
-    {
     }
 }

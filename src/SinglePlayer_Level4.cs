@@ -493,7 +493,4 @@ public class SinglePlayer_Level4 : SinglePlayerScenario{
 	{
 		PlayerPrefs.SetInt ("showToolTips", prevToolTipSetting);
 	}
-	
-	private static void fn(bool success) {
-	}
 }

@@ -177,7 +177,7 @@ public class RangeTests
 			play.Skirmish("btn_WideOpen");
 			Spawner local = Play.Side(true), enemy = Play.Side(false);
 			play.Do("click btn_Catapult", "seconds 1.2", "click btn_Hurler");
-			for(int i = 0; i < 60 && local.credits < 150; i++) play.Do("seconds 1");
+			for(int i = 0; i < 60 && local.credits < local.defenderCost; i++) play.Do("seconds 1");
 			play.Do("click btn_Defender", "frames 1");
 			Assert.Equal(3, local.spawnedSoldiers.Count);
 			for(int i = 0; i < 60 && enemy.spawnedSoldiers.Count == 0; i++) play.Do("seconds 1");
@@ -292,7 +292,7 @@ public class AbilityTests
 			Spawner local = Play.Side(true);
 			play.Do("click btn_Hurler", "seconds 1.2", "click btn_Defender", "seconds 40", "click btn_Hurler");
 			Soldier hurt = null;
-			for(int i = 0; i < 200 && (hurt == null || local.currentEnergy < 80); i++)
+			for(int i = 0; i < 200 && (hurt == null || local.currentEnergy < local.medicEnergyCost); i++)
 			{
 				play.Do("seconds 1");
 				hurt = Damaged(local);
@@ -384,7 +384,7 @@ public class AbilityTests
 				play.Do("click btn_Snowman", "move " + x + " 3", "frames 35", "press", "seconds 1");
 			}
 			Assert.Equal(3, local.spawnedSnowmen.Count);
-			play.Hold(local, () => local.currentEnergy >= 120, 200);
+			play.Hold(local, () => local.currentEnergy >= local.piercingColdEnergyCost, 200);
 			Soldier soldier = Select(play, local);
 			play.Do("click btn_PiercingCold", "seconds 1");
 			Assert.True(local.piercingColdActive > 0);

@@ -37,7 +37,7 @@ public class Level2Tests
 				if(local.credits >= 250 && local.spawnedSnowmen.Count < 2) play.Do("click btn_Snowman", "move " + (-30 + 6 * local.spawnedSnowmen.Count) + " 3", "frames 35", "press");
 				else if(local.credits >= 250 && local.spawnedSnowForts.Count < 2) play.Do("click btn_Snowfort", "move -15 3", "frames 35", "press");
 				else play.Do(System.Array.Exists(local.spawnedSoldiers.ToArray(), s => s is Builder) ? "click btn_Hurler" : "click btn_Builder");
-				if(local.currentEnergy >= 80) play.Do("click btn_RequestMedic");
+				if(local.currentEnergy >= local.medicEnergyCost) play.Do("click btn_RequestMedic");
 				play.Do("seconds 1");
 			}
 			play.Do("seconds 1");

@@ -139,7 +139,7 @@ public class Catapult : Soldier
                 barriersTag = "Faction1Barriers";
             }
 
-            // Status is reset to 0 at the start of every server update.
+            // Status is reset to FALLING at the start of every server update.
             currentStatus = status.FALLING;
 
             // The state logic runs only on even frames, halving its cost. The animator flags at
